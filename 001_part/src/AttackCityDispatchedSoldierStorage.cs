@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AttackCityDispatchedSoldierStorage {
+    public AttackCityDispatchedSoldierStorage(SLGSanGuo.Data.Soldier pSoldier)
+    {
+        
+    }
+}

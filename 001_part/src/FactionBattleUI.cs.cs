@@ -1,0 +1,8 @@
+public class FactionBattleSite
+{
+    public int id;
+    public FactionID factionId;
+    public int troopNum1;
+    public int troopNum2;
+    public bool isPK;
+}

@@ -1,0 +1,124 @@
+using SLGSanGuo.DataClass;
+public class ResourceAgentForCivilian : Resource
+{
+    private string mSpriteName;
+
+    public ResourceAgentForCivilian()
+    {
+        mSpriteName = string.Format("resource_{0}",System.Convert.ToInt32(ResourceId.Civilian));
+    }
+
+    #region implemet Resource
+    public override ResourceId Id
+    {
+        get
+        {
+            return ResourceId.Civilian;
+        }
+        set
+        {
+
+        }
+    }
+
+    public override bool Unlocked
+    {
+        get
+        {
+            return true;
+        }
+        set
+        {
+
+        }
+    }
+
+    public override int ResourceCount
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public override int ProduceRate
+    {
+        get
+        {
+            return 0;
+        }
+        set
+        {
+
+        }
+    }
+
+    public override ResourceData ResourceData
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public override Building Building
+    {
+        get
+        {
+            return base.Building;
+        }
+        set
+        {
+            base.Building = value;
+        }
+    }
+
+    public override Worker Worker
+    {
+        get
+        {
+            return base.Worker;
+        }
+        set
+        {
+            base.Worker = value;
+        }
+    }
+
+
+    public override string NameText
+    {
+        get
+        {
+            return GameSystem.Workers[WorkerId.Civilian].NameText;
+        }
+    }
+
+    public override string DescriptionText
+    {
+        get
+        {
+            return string.Empty;
+        }
+    }
+
+    public override string SpriteNameText
+    {
+        get
+        {
+            return mSpriteName;
+        }
+    }
+
+    public override void SetCount(int newCount)
+    {
+    }
+
+    public override void DoEffect()
+    {
+
+    }
+    #endregion
+
+
+}

@@ -1,0 +1,166 @@
+using SLGSanGuo.DataClass;
+
+/// <summary>
+/// 士兵的代理器
+/// </summary>
+public class ResourceAgentForSoldier : Resource
+{
+    private SLGSanGuo.Data.Soldier mSoldier;
+    private ResourceData mResourceData;
+    public ResourceAgentForSoldier(SLGSanGuo.Data.Soldier soldier)
+    {
+        mSoldier = soldier;
+        mSoldier.Event_PopulationCountChanged += (SLGSanGuo.Data.Population a) =>
+        {
+            if (Event_CountChanged != null)
+            {
+                Event_CountChanged(this);
+            }
+        };
+        mResourceData = new ResourceData();
+        mResourceData.CityLevel = 0;
+        mResourceData.ID = System.Convert.ToInt32(mSoldier.Id) + 70000; 
+        mResourceData.Image = mSoldier.SpriteNameText;
+
+        int qua = 1;
+        qua = System.Convert.ToInt32(mSoldier.Id) / 1000;
+        if (qua > 3)
+        {
+            qua = 3;
+        }
+        if (qua < 1)
+        {
+            qua = 1;
+        }
+        
+        mResourceData.Quality = qua;
+        mResourceData.ResourceRank = 0;
+        mResourceData.ResourceType = 102;
+        mResourceData.StoreHouseIndex = 0;
+    }
+
+    public SLGSanGuo.Data.Soldier Soldier
+    {
+        get
+        {
+            return mSoldier;
+        }
+        set
+        {
+            mSoldier = value;
+        }
+    }
+
+    #region implemet Resource
+    public override ResourceId Id
+    {
+        get
+        {
+            return (ResourceId)(System.Convert.ToInt32(mSoldier.Id)+70000);
+        }
+        set
+        {
+            mSoldier.Id = (SLGSanGuo.Data.SoldierId)(System.Convert.ToInt32(value) - 70000);
+        }
+    }
+
+    public override bool Unlocked
+    {
+        get
+        {
+            return mSoldier.Unlocked;
+        }
+        set
+        {
+
+        }
+    }
+
+    public override int ResourceCount
+    {
+        get
+        {
+            return mSoldier.PopulationCount;
+        }
+    }
+
+    public override int ProduceRate
+    {
+        get
+        {
+            return 0;
+        }
+        set
+        {
+
+        }
+    }
+
+    public override ResourceData ResourceData
+    {
+        get
+        {
+            return mResourceData;
+        }
+    }
+
+    public override Building Building
+    {
+        get
+        {
+            return base.Building;
+        }
+        set
+        {
+            base.Building = value;
+        }
+    }
+
+    public override Worker Worker
+    {
+        get
+        {
+            return base.Worker;
+        }
+        set
+        {
+            base.Worker = value;
+        }
+    }
+
+
+    public override string NameText
+    {
+        get
+        {
+            return mSoldier.NameText;
+        }
+    }
+
+    public override string DescriptionText
+    {
+        get
+        {
+            return mSoldier.DescriptionText;
+        }
+    }
+
+    public override string SpriteNameText
+    {
+        get
+        {
+            return "resource_soldier";
+        }
+    }
+
+    public override void SetCount(int newCount)
+    {
+        mSoldier.PopulationCount = newCount;
+    }
+
+    public override void DoEffect()
+    {
+        
+    }
+    #endregion
+}
