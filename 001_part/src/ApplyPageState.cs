@@ -1,0 +1,6 @@
+public enum ApplyPageState
+{
+	MyTeam,
+	Applys,
+	MyPKLogs,
+}

@@ -1,0 +1,5 @@
+public enum AttackCityState
+{
+	None,
+	DeclareAndSendArmy,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Ids of BuildingDatas rows.
+/// </summary>
+public enum BuildingId
+{
+}

@@ -1,0 +1,12 @@
+public enum DynamicAtlasEnum
+{
+	Login,
+	Activity,
+	Building,
+	LessUsed,
+	Family,
+	WorldMap,
+	City,
+	AttackCity,
+	Faction,
+}

@@ -1,0 +1,7 @@
+public enum FBSiteDetailTab
+{
+	None,
+	PKLog,
+	FactionTroop1,
+	FactionTroop2,
+}

@@ -1,0 +1,6 @@
+public enum FactionBattlePages
+{
+	chapterPage,
+	joinPage,
+	fightPage,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Ids of HeroDatas rows.
+/// </summary>
+public enum HeroId
+{
+}

@@ -1,0 +1,6 @@
+public enum HeroState
+{
+	Free,
+	InArmy,
+	AttackCityPrepared,
+}

@@ -1,0 +1,5 @@
+public enum HeroStorageType
+{
+	invadeSoldier,
+	attackCityPreparedSoldier,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// An object whose sprites take a dynamically loaded atlas.
+/// </summary>
+public interface IDynamicSpritesProvider
+{
+	UISprite[] DynamicSprites { get; set; }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MainUI : BaseUI
+{
+	public GameObject sceneObject;
+
+	void Start()
+	{
+		UISystem.Instance.mainUI = this;
+		pageGameObject.SetActive(false);
+	}
+}

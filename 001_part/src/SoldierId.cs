@@ -1,0 +1,6 @@
+/// <summary>
+/// Ids of SoldierDatas rows.
+/// </summary>
+public enum SoldierId
+{
+}

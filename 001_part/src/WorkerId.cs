@@ -1,0 +1,7 @@
+/// <summary>
+/// Ids of WorkerDatas rows.
+/// </summary>
+public enum WorkerId
+{
+	Civilian = 1,
+}

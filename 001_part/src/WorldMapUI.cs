@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WorldMapUI : BaseUI
+{
+	void Start()
+	{
+		UISystem.Instance.worldMapUI = this;
+		pageGameObject.SetActive(false);
+	}
+}

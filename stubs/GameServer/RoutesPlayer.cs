@@ -1,0 +1,31 @@
+// Stand-in for the game server (player routes): login, server time and the heartbeat that hands over
+// the pushes queued for the player.
+using System.Text.Json.Nodes;
+
+public partial class GameWorld
+{
+	/// <summary>The player's state (uid, nick, headIcon, vip, diamond, medal, ap, officer, ...), serverTime (ms) and the notices.</summary>
+	[Route]
+	JsonObject Login(JsonObject msg)
+	{
+		JsonObject answer = Ok("serverTime", Now, "notice", Data["notice"]);
+		foreach (var kv in Player)
+			answer[kv.Key] = kv.Value.DeepClone();
+		return answer;
+	}
+
+	[Route]
+	JsonObject ServerTime(JsonObject msg)
+	{
+		return Ok("serverTime", Now);
+	}
+
+	/// <summary>serverTime and the queued pushes, e.g. {"type":"worldChat"}, {"type":"privateChat","data":{"send":{...},"recv":{...}}}.</summary>
+	[Route]
+	JsonObject Heartbeat(JsonObject msg)
+	{
+		JsonArray sent = new JsonArray(pushes.ToArray());
+		pushes.Clear();
+		return Ok("serverTime", Now, "pushes", sent);
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The program as the host joins it: a fresh engine world, the server stand-in in-process on a free
+/// port, GameManager added and run until the game is entered.
+/// </summary>
+public sealed class TestWorld : IDisposable
+{
+	public readonly GameServer Server;
+
+	TestWorld(GameServer server)
+	{
+		Server = server;
+	}
+
+	/// <summary>Boots the game against a fresh server and runs frames until the main UI shows.</summary>
+	public static TestWorld Boot()
+	{
+		EngineRunner.Reset();
+		DataManager.Clear();
+		GameServer server = GameServer.Start();
+		NetworkManager.Server = server.Url;
+		new GameObject("GameManager").AddComponent<GameManager>();
+		Assert.True(EngineRunner.RunUntil(() => GameManager.GameState == GameManager.State.EnterGame
+			&& UISystem.Instance.mainUI != null && UISystem.Instance.mainUI.IsVisible), "boot did not reach EnterGame");
+		EngineRunner.Frames(2);
+		return new TestWorld(server);
+	}
+
+	/// <summary>Runs frames until the condition holds, failing the test if it never does.</summary>
+	public static void Until(Func<bool> done, string what)
+	{
+		Assert.True(EngineRunner.RunUntil(done, 600), what);
+	}
+
+	/// <summary>The dialog page's content while it shows, else null.</summary>
+	public static string Dialog
+	{
+		get
+		{
+			CommonDialog dialog = UISystem.Instance.dialog;
+			return dialog.gameObject.activeSelf ? dialog.contentLabel.text : null;
+		}
+	}
+
+	public void Dispose()
+	{
+		Server.Stop();
+		EngineRunner.Reset();
+	}
+}
