@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using SimpleJson;
 using UnityEngine;
@@ -5,6 +6,7 @@ using UnityEngine;
 public class AttackCityUI : BaseUI
 {
 	public GameObject armysPage;
+	public GameObject progressPage;
 	public PreAttackCityDetailContent preAttackCityDetailContent;
 
 	public List<AttackCityArmyItem> armyItemList = new List<AttackCityArmyItem>();
@@ -39,6 +41,63 @@ public class AttackCityUI : BaseUI
 		pageGameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// Opens the city's page and fetches its summary.
+	/// </summary>
+	public void ShowCity(int cityNo)
+	{
+		ChosenCityNo = cityNo;
+		SetPageVisible(true);
+		NetworkManager.GetCitySummery(cityNo, Player.Family != null && Player.Family.OwnCityList.Contains(cityNo), CitySummary.GetCitySummeryFinish);
+	}
+
+	/// <summary>
+	/// The summary's state and duel count, its armies as cards and its siege logs.
+	/// </summary>
+	public void ShowCitySummary(JsonObject data)
+	{
+		AttackCityState = (AttackCityState)Convert.ToInt32(data["state"]);
+		Player.PreAttackCityFightCount = Convert.ToInt32(data["nSiegePK"]);
+		foreach (AttackCityArmyItem item in armyItemList)
+		{
+			Destroy(item.gameObject);
+		}
+		armyItemList.Clear();
+		GameObject armyPrefab = Resources.Load("Prefab/AttackCityArmyItem") as GameObject;
+		foreach (JsonObject army in (JsonArray)data["armies"])
+		{
+			AttackCityArmyItem item = NGUITools.AddChild(armysPage, armyPrefab).GetComponent<AttackCityArmyItem>();
+			item.name = "army" + army["troopId"];
+			item.SetSendInfoContent(Convert.ToInt32(army["order"]), Convert.ToInt32(army["serverid"]), Convert.ToInt32(army["uid"]),
+				Convert.ToInt32(army["troopId"]), army["nick"].ToString(), Convert.ToInt32(army["headIcon"]), Convert.ToInt32(army["force"]),
+				Convert.ToInt64(army["arrive"]), army["family"].ToString(), Convert.ToBoolean(army["attack"]), Convert.ToInt64(army["protect"]));
+			armyItemList.Add(item);
+		}
+		for (int i = 0; i < progressPage.transform.childCount; i++)
+		{
+			Destroy(progressPage.transform.GetChild(i).gameObject);
+		}
+		GameObject progressPrefab = Resources.Load("Prefab/AttackCityProgressItem") as GameObject;
+		foreach (JsonObject log in (JsonArray)data["logs"])
+		{
+			AttackCityProgressData progress = new AttackCityProgressData();
+			progress.roundId = Convert.ToInt32(log["roundId"]);
+			progress.pkLogId = Convert.ToInt32(log["pkLogId"]);
+			progress.attackerName = log["atk"].ToString();
+			progress.defencerName = log["def"].ToString();
+			progress.atkDeadCount = Convert.ToInt32(log["atkDead"]);
+			progress.defDeadCount = Convert.ToInt32(log["defDead"]);
+			progress.atkPower = Convert.ToInt32(log["atkPower"]);
+			progress.defPower = Convert.ToInt32(log["defPower"]);
+			progress.atkIsWin = Convert.ToBoolean(log["atkWin"]);
+			progress.needShowResult = true;
+			AttackCityProgressItem item = NGUITools.AddChild(progressPage, progressPrefab).GetComponent<AttackCityProgressItem>();
+			item.name = "log" + progress.pkLogId;
+			item.RoundId = progress.roundId;
+			item.SetAttackCityData(progress);
+		}
+	}
+
 	public void ShowArmysPage()
 	{
 		armysPage.SetActive(true);
@@ -56,5 +115,9 @@ public class AttackCityUI : BaseUI
 	public void SetAtkCityArmysFinish(JsonObject data)
 	{
 		Debug.Log(string.Format("SetAtkCityArmysFinish --------------- data:{0}", data));
+		if (System.Convert.ToInt32(data["code"]) != NetworkManager.CODE_OK)
+		{
+			UISystem.ShowDialog(data["msg"].ToString());
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using SimpleJson;
 using UnityEngine;
 
@@ -7,11 +8,14 @@ using UnityEngine;
 public class CitySummary
 {
 	/// <summary>
-	/// Answer of NetworkManager.GetCitySummery. Showing it is the attack-city page's part, which
-	/// comes with that job.
+	/// Answer of NetworkManager.GetCitySummery: the attack-city page shows it.
 	/// </summary>
 	public static void GetCitySummeryFinish(JsonObject data)
 	{
 		Debug.Log(string.Format("GetCitySummeryFinish --------------- data:{0}", data));
+		if (NetworkManager.CODE_OK == Convert.ToInt32(data["code"]))
+		{
+			UISystem.Instance.attackCityUI.ShowCitySummary(data);
+		}
 	}
 }

@@ -11,6 +11,12 @@ public class CityUI : BaseUI
 		worldChatRedDot.SetActive(false);
 	}
 
+	public void ButtonWorldChatOnClick()
+	{
+		SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
+		UISystem.Instance.worldChatUI.SetPageVisible(true, 0, 0);
+	}
+
 	public void ShowWorldChatRedDot(bool show)
 	{
 		worldChatRedDot.SetActive(show);

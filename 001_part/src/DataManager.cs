@@ -55,6 +55,11 @@ public class DataManager
 		return GetFactionBattleOfficeDatas().dict[id];
 	}
 
+	public static TraderDatas GetTraderDatas()
+	{
+		return Load<TraderDatas>("Datas/TraderDatas");
+	}
+
 	public static FactionTerrainDatas GetFactionTerrainDatas()
 	{
 		return Load<FactionTerrainDatas>("Datas/FactionTerrainDatas");

@@ -410,6 +410,7 @@ public class DynamicAtlasProvider
 		provideAtlasObj.sprites = sprites;
 		provideAtlasObj.Loader = atlasLoaderDict[whichAtlas];
 		provideAtlasObj.OnAtlasLoadFinish = LoadFinishCallback;
+		prefabObjectDict.Add(rootObject, provideAtlasObj);
 		var particleListen = rootObject.GetComponent<ParticleActiveListener>();
 		if (particleListen == null)
 			particleListen = rootObject.AddComponent<ParticleActiveListener>();

@@ -115,6 +115,7 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 			return;
 		}
 		currentTab = tab;
+		currentTeamIndex = 0;
 		FactionBattleUI.RemoveAllPKLogItems();
 		RemoveAllFactionBattleTeamItems();
 

@@ -157,6 +157,7 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
             {
                 recycledTroopItemQueue.Enqueue(item);
                 item.transform.parent = recycle;
+                teamItemList.Remove(item);
                 break;
             }
         }

@@ -15,10 +15,15 @@ public class FamilyUI : BaseUI
 
 	/// <summary>
 	/// Joins the family team with the hero (or none); the callback gets the answer and whether the
-	/// request could be sent.
+	/// request could be sent: not without a family, and with no hero there is nothing to send.
 	/// </summary>
 	public void JoinTeam(Hero hero, Action<JsonObject, bool> callback)
 	{
-		callback(null, false);
+		if (Player.Family == null)
+			callback(null, false);
+		else if (hero == null)
+			callback(null, true);
+		else
+			NetworkManager.FamilyJoinTeam(Convert.ToInt32(hero.Id), data => callback(data, true));
 	}
 }

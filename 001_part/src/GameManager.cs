@@ -86,8 +86,12 @@ public class GameManager : MonoBehaviour
 		Player.FactionBattleMedal = Convert.ToInt32(data["medal"]);
 		Player.AP = Convert.ToInt32(data["ap"]);
 		Player.Officer = Convert.ToInt32(data["officer"]);
+		Player.TraderBuyCount = Convert.ToInt32(data["traderBuyCount"]);
+		Player.TraderResetCost = Convert.ToInt32(data["traderResetCost"]);
+		Player.LastPrivateChatReadTime = Convert.ToInt64(data["lastPrivateChatReadTime"]);
 		GameSystem.SetServerTime(Convert.ToInt64(data["serverTime"]));
 		noticeUI.NoticeData = data["notice"] as JsonArray;
+		Player.Family = Family.Parse(data["family"] as JsonObject);
 
 		GameState = State.LoadScenes;
 		SceneManager.Instance.Event_ScenesMergeFinish += ScenesMergeFinish;

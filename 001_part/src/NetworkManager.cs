@@ -183,6 +183,12 @@ public class NetworkManager
 		Send(Msg("troops", list), callback);
 	}
 
+	/// <summary>hid: the hero joining the family team with the player.</summary>
+	public static void FamilyJoinTeam(int hid, Action<JsonObject> callback)
+	{
+		Send(Msg("hid", hid), callback);
+	}
+
 	public static void ACViewPklog(int pkLogId, Action<JsonObject> callback)
 	{
 		Send(Msg("pkLogId", pkLogId), callback);
@@ -314,6 +320,22 @@ public class NetworkManager
 	}
 
 	public static void FactionBattleShopExchangeOfficer(Action<JsonObject> callback)
+	{
+		Send(Msg(), callback);
+	}
+
+	#endregion
+
+	#region Exclusive shop
+
+	/// <summary>Answer: diamond, traderBuyCount, reward.</summary>
+	public static void ExclusiveShopBuy(int traderId, Action<JsonObject> callback)
+	{
+		Send(Msg("traderId", traderId), callback);
+	}
+
+	/// <summary>Answer: diamond, traderBuyCount.</summary>
+	public static void ExclusiveShopResetBuyCount(Action<JsonObject> callback)
 	{
 		Send(Msg(), callback);
 	}

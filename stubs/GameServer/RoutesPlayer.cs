@@ -4,11 +4,11 @@ using System.Text.Json.Nodes;
 
 public partial class GameWorld
 {
-	/// <summary>The player's state (uid, nick, headIcon, vip, diamond, medal, ap, officer, ...), serverTime (ms) and the notices.</summary>
+	/// <summary>The player's state (uid, nick, headIcon, vip, diamond, medal, ap, officer, ...), serverTime (ms), the notices and the family.</summary>
 	[Route]
 	JsonObject Login(JsonObject msg)
 	{
-		JsonObject answer = Ok("serverTime", Now, "notice", Data["notice"]);
+		JsonObject answer = Ok("serverTime", Now, "notice", Data["notice"], "family", Data["attackCity"]["family"]);
 		foreach (var kv in Player)
 			answer[kv.Key] = kv.Value.DeepClone();
 		return answer;

@@ -178,6 +178,8 @@ namespace UnityEngine
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), true)) continue;
 					Type ft = f.FieldType;
+					if (ft.IsArray && ft.GetArrayRank() == 1 && f.GetValue(c) == null)
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));   // serialized arrays are never null
 					bool isGameObject = ft == typeof(GameObject);
 					bool makeable = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters
 						&& ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour);

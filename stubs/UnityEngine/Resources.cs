@@ -3,7 +3,7 @@
 //   {"active": true, "components": ["UISprite", {"type": "UILabel", "text": "x"}], "children": {"Name": {...}}}
 // (a component entry is a type name, or an object with "type" and values for its public fields or
 // properties; a value for a GameObject or Component member is the path of an object in the prefab,
-// else a Resources path). Other asset types (ScriptableObject ...) get their public fields from the
+// else a Resources path; a List or array of them takes an array of such paths). Other asset types (ScriptableObject ...) get their public fields from the
 // JSON, then OnAfterDeserialize(); a TextAsset holds the file's text.
 using System;
 using System.Collections.Generic;
@@ -153,6 +153,20 @@ namespace UnityEngine
 				object value;
 				if (typeof(Object).IsAssignableFrom(memberType) && p.Value.ValueKind == JsonValueKind.String)
 					value = Reference(root, c, p.Value.GetString(), memberType);
+				else if (memberType.IsGenericType && typeof(Object).IsAssignableFrom(memberType.GetGenericArguments()[0]))
+				{
+					System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(memberType);
+					foreach (JsonElement item in p.Value.EnumerateArray())
+						list.Add(Reference(root, c, item.GetString(), memberType.GetGenericArguments()[0]));
+					value = list;
+				}
+				else if (memberType.IsArray && typeof(Object).IsAssignableFrom(memberType.GetElementType()))
+				{
+					Array refs = Array.CreateInstance(memberType.GetElementType(), p.Value.GetArrayLength());
+					for (int i = 0; i < refs.Length; i++)
+						refs.SetValue(Reference(root, c, p.Value[i].GetString(), memberType.GetElementType()), i);
+					value = refs;
+				}
 				else
 					value = JsonSerializer.Deserialize(p.Value.GetRawText(), memberType, s_Json);
 				if (f != null) f.SetValue(c, value); else prop.SetValue(c, value);

@@ -20,6 +20,8 @@ public sealed class TestWorld : IDisposable
 	{
 		EngineRunner.Reset();
 		DataManager.Clear();
+		FreshStatics(typeof(FactionBattleUI));
+		FreshStatics(typeof(DynamicAtlasProvider), "instance", "atlasNameToEnumDict");
 		GameServer server = GameServer.Start();
 		NetworkManager.Server = server.Url;
 		new GameObject("GameManager").AddComponent<GameManager>();
@@ -27,6 +29,20 @@ public sealed class TestWorld : IDisposable
 			&& UISystem.Instance.mainUI != null && UISystem.Instance.mainUI.IsVisible), "boot did not reach EnterGame");
 		EngineRunner.Frames(2);
 		return new TestWorld(server);
+	}
+
+	/// <summary>Sets a type's statics back as a fresh process has them (the game boots once per process):
+	/// its static collections held the last world's objects and requests, so they are emptied; the
+	/// fields named start null.</summary>
+	internal static void FreshStatics(Type type, params string[] nullFields)
+	{
+		foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+		{
+			if (Array.IndexOf(nullFields, f.Name) >= 0)
+				f.SetValue(null, null);
+			else if (f.GetValue(null) is System.Collections.ICollection && !f.IsInitOnly)
+				f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
+		}
 	}
 
 	/// <summary>Runs frames until the condition holds, failing the test if it never does.</summary>
