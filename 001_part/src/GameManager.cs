@@ -92,6 +92,15 @@ public class GameManager : MonoBehaviour
 		GameSystem.SetServerTime(Convert.ToInt64(data["serverTime"]));
 		noticeUI.NoticeData = data["notice"] as JsonArray;
 		Player.Family = Family.Parse(data["family"] as JsonObject);
+		foreach (var soldier in (JsonObject)data["soldiers"])
+		{
+			GameSystem.Soldiers[(SoldierId)Convert.ToInt32(soldier.Key)].Data.PopulationCount = Convert.ToInt32(soldier.Value);
+		}
+		foreach (var hero in (JsonObject)data["heros"])
+		{
+			GameSystem.Heros[(HeroId)Convert.ToInt32(hero.Key)].Level = Convert.ToInt32(hero.Value);
+			GameSystem.Heros[(HeroId)Convert.ToInt32(hero.Key)].Gained = true;
+		}
 
 		GameState = State.LoadScenes;
 		SceneManager.Instance.Event_ScenesMergeFinish += ScenesMergeFinish;

@@ -101,7 +101,7 @@ public class NetworkManager
 
 	#region Login and heartbeat
 
-	/// <summary>Answer: uid, nick, headIcon, vip, diamond, medal, ap, officer, serverTime (ms).</summary>
+	/// <summary>Answer: uid, nick, headIcon, vip, diamond, medal, ap, officer, serverTime (ms), soldiers (type: count), heros (id: level).</summary>
 	public static void Login(Action<JsonObject> callback)
 	{
 		Send(Msg(), callback);

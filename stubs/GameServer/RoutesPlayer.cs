@@ -11,6 +11,12 @@ public partial class GameWorld
 		JsonObject answer = Ok("serverTime", Now, "notice", Data["notice"], "family", Data["attackCity"]["family"]);
 		foreach (var kv in Player)
 			answer[kv.Key] = kv.Value.DeepClone();
+		// The army the player holds: soldiers by type (count), heroes owned by id (level).
+		JsonObject soldiers = new JsonObject();
+		foreach (var kv in Data["army"]["soldiers"].AsObject())
+			soldiers[kv.Key] = kv.Value["num"].DeepClone();
+		answer["soldiers"] = soldiers;
+		answer["heros"] = Data["army"]["heros"].DeepClone();
 		return answer;
 	}
 

@@ -165,7 +165,7 @@ public class FactionMapTests
 			Assert.Same(Me.transform, UI.myInfoItem.transform.parent);
 			Vector3 midway = (Cell(1, 4).transform.position + Cell(3, 4).transform.position) * 0.5f;
 			Assert.True(Vector3.Distance(midway, UI.myInfoItem.transform.position) < 0.001f);
-			Assert.Equal("2h to arrive at Chibi", UI.arrivePromptLabel.text);
+			Assert.Equal("2h to reach Chibi", UI.arrivePromptLabel.text);
 			Assert.False(Cell(4, 1).tipArrow.gameObject.activeSelf);
 
 			EngineRunner.Call("FactionBattleMapCell@0401MapCell", "MapCellOnClick");

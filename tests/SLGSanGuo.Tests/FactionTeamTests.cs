@@ -61,7 +61,7 @@ public class FactionTeamTests
 			FactionBattleTeamItem[] rows = Rows<FactionBattleTeamItem>(Site.troopList);
 			Assert.Equal(new[] { "Zhang Fei's troop", "Guan Yu's troop", "Huang Zhong's troop" }, rows.Select(r => r.teamNameLabel.text));
 			Assert.Equal(new[] { "Power: 100000", "Power: 55000", "Power: 71000" }, rows.Select(r => r.teamPowerLabel.text));
-			Assert.Equal(new[] { "Arrived", "Arrived", "2h to arrive at " }, rows.Select(r => r.arriveTimeLabel.text));
+			Assert.Equal(new[] { "Arrived", "Arrived", "2h to reach " }, rows.Select(r => r.arriveTimeLabel.text));
 			Assert.Equal("Zhao Yun", rows[0].teamMemberItemList[1].playerNameLabel.text);
 			Assert.True(rows[0].teamMemberItemList[2].freePlus.activeSelf && !rows[0].teamMemberItemList[2].applyPlus.activeSelf);
 			Assert.True(rows[1].teamMemberItemList[1].applyPlus.activeSelf && !rows[1].teamMemberItemList[1].freePlus.activeSelf);
