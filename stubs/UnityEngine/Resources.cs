@@ -150,22 +150,17 @@ namespace UnityEngine
 					Debug.LogError("Prefab " + root.name + ": " + type.Name + " has no member " + p.Name);
 					continue;
 				}
+				Type element = memberType.IsArray ? memberType.GetElementType() : memberType.IsGenericType ? memberType.GetGenericArguments()[0] : null;
 				object value;
 				if (typeof(Object).IsAssignableFrom(memberType) && p.Value.ValueKind == JsonValueKind.String)
 					value = Reference(root, c, p.Value.GetString(), memberType);
-				else if (memberType.IsGenericType && typeof(Object).IsAssignableFrom(memberType.GetGenericArguments()[0]))
+				else if (element != null && typeof(Object).IsAssignableFrom(element))
 				{
-					System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(memberType);
-					foreach (JsonElement item in p.Value.EnumerateArray())
-						list.Add(Reference(root, c, item.GetString(), memberType.GetGenericArguments()[0]));
-					value = list;
-				}
-				else if (memberType.IsArray && typeof(Object).IsAssignableFrom(memberType.GetElementType()))
-				{
-					Array refs = Array.CreateInstance(memberType.GetElementType(), p.Value.GetArrayLength());
+					// An array or a List of references: one path each.
+					Array refs = Array.CreateInstance(element, p.Value.GetArrayLength());
 					for (int i = 0; i < refs.Length; i++)
-						refs.SetValue(Reference(root, c, p.Value[i].GetString(), memberType.GetElementType()), i);
-					value = refs;
+						refs.SetValue(Reference(root, c, p.Value[i].GetString(), element), i);
+					value = memberType.IsArray ? refs : Activator.CreateInstance(memberType, refs);
 				}
 				else
 					value = JsonSerializer.Deserialize(p.Value.GetRawText(), memberType, s_Json);

@@ -8,12 +8,7 @@ public class StartTests
 {
 	static void StartGame(string url)
 	{
-		EngineRunner.Reset();
-		DataManager.Clear();
-		TestWorld.FreshStatics(typeof(FactionBattleUI));    // as TestWorld.Boot does
-		TestWorld.FreshStatics(typeof(DynamicAtlasProvider), "instance", "atlasNameToEnumDict");
-		NetworkManager.Server = url;
-		new GameObject("GameManager").AddComponent<GameManager>();
+		TestWorld.StartGame(url);
 		EngineRunner.Frame();    // Start: the start scene made, the login sent
 	}
 

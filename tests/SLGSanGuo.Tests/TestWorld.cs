@@ -18,23 +18,29 @@ public sealed class TestWorld : IDisposable
 	/// <summary>Boots the game against a fresh server and runs frames until the main UI shows.</summary>
 	public static TestWorld Boot()
 	{
-		EngineRunner.Reset();
-		DataManager.Clear();
-		FreshStatics(typeof(FactionBattleUI));
-		FreshStatics(typeof(DynamicAtlasProvider), "instance", "atlasNameToEnumDict");
 		GameServer server = GameServer.Start();
-		NetworkManager.Server = server.Url;
-		new GameObject("GameManager").AddComponent<GameManager>();
+		StartGame(server.Url);
 		Assert.True(EngineRunner.RunUntil(() => GameManager.GameState == GameManager.State.EnterGame
 			&& UISystem.Instance.mainUI != null && UISystem.Instance.mainUI.IsVisible), "boot did not reach EnterGame");
 		EngineRunner.Frames(2);
 		return new TestWorld(server);
 	}
 
+	/// <summary>A fresh engine world with GameManager added, pointed at the server at url; no frame run yet.</summary>
+	public static void StartGame(string url)
+	{
+		EngineRunner.Reset();
+		DataManager.Clear();
+		FreshStatics(typeof(FactionBattleUI));
+		FreshStatics(typeof(DynamicAtlasProvider), "instance", "atlasNameToEnumDict");
+		NetworkManager.Server = url;
+		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
 	/// <summary>Sets a type's statics back as a fresh process has them (the game boots once per process):
 	/// its static collections held the last world's objects and requests, so they are emptied; the
 	/// fields named start null.</summary>
-	internal static void FreshStatics(Type type, params string[] nullFields)
+	static void FreshStatics(Type type, params string[] nullFields)
 	{
 		foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
 		{
