@@ -46,9 +46,15 @@ namespace UnityEngine
 			return done();
 		}
 
-		// target: "Type" or "Type@objectName"; the first live component of that type (on that object).
+		// target: "Type" or "Type@objectName", then "#N" for only the Nth (from 1); the live components of that type (on that object).
 		static List<Component> Find(string target)
 		{
+			int n = 0, hash = target.LastIndexOf('#');
+			if (hash >= 0)
+			{
+				n = int.Parse(target.Substring(hash + 1), CultureInfo.InvariantCulture);
+				target = target.Substring(0, hash);
+			}
 			string typeName = target, objectName = null;
 			int at = target.IndexOf('@');
 			if (at >= 0)
@@ -66,6 +72,7 @@ namespace UnityEngine
 					if (t.Name == typeName) { found.Add(c); break; }
 				}
 			}
+			if (n > 0) return found.Count < n ? new List<Component>() : found.GetRange(n - 1, 1);
 			return found;
 		}
 
@@ -177,14 +184,17 @@ namespace UnityEngine
 					string s = v == null ? "null" : v is string ? "\"" + v + "\"" : System.Convert.ToString(v, CultureInfo.InvariantCulture);
 					sb.Append(' ').Append(member).Append('=').Append(s);
 				}
+				UILabel label = c as UILabel;
+				if (label != null && label.color != Color.white)
+					sb.AppendFormat(CultureInfo.InvariantCulture, " color=({0}, {1}, {2}, {3})", label.color.r, label.color.g, label.color.b, label.color.a);
 				sb.Append(']');
 			}
 			sb.Append('\n');
 			foreach (Transform child in go.transform.m_Children.ToArray()) Show(child.gameObject, depth + 1, sb);
 		}
 
-		// Commands, one a line: frames N | wait SECONDS | call Type[@object] Method [args] |
-		// type Type[@object] field text | show [Type[@object]] | quit
+		// Commands, one a line: frames N | wait SECONDS | call Type[@object][#N] Method [args] |
+		// type Type[@object][#N] field text | show [Type[@object][#N]] | quit
 		public static void Run(TextReader input, TextWriter output)
 		{
 			string line;
