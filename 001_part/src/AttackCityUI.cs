@@ -71,6 +71,7 @@ public class AttackCityUI : BaseUI
 			item.SetSendInfoContent(Convert.ToInt32(army["order"]), Convert.ToInt32(army["serverid"]), Convert.ToInt32(army["uid"]),
 				Convert.ToInt32(army["troopId"]), army["nick"].ToString(), Convert.ToInt32(army["headIcon"]), Convert.ToInt32(army["force"]),
 				Convert.ToInt64(army["arrive"]), army["family"].ToString(), Convert.ToBoolean(army["attack"]), Convert.ToInt64(army["protect"]));
+			item.Event_SpeedUpButtonOnClick = ACArmyItemSpeedUpOnClick;
 			armyItemList.Add(item);
 		}
 		for (int i = 0; i < progressPage.transform.childCount; i++)
@@ -108,8 +109,41 @@ public class AttackCityUI : BaseUI
 		preAttackCityDetailContent.ShowMyAttackCityArmy(armyItemList.FindAll(item => item.PeerUid == Player.UID), attackedItem);
 	}
 
+	/// <summary>
+	/// The duel list holds only my armies: their head icons show my player info page.
+	/// </summary>
 	public void ACArmyItemHeadIconOnClick(AttackCityArmyItem item)
 	{
+		UISystem.Instance.playerInfoUI.SetPageVisible(true);
+	}
+
+	/// <summary>
+	/// Asks to use one speed-up order (prop 1006) on my army on its way, showing when it would arrive.
+	/// </summary>
+	public void ACArmyItemSpeedUpOnClick(AttackCityArmyItem item)
+	{
+		int owned = GameSystem.GetResourceCount((ResourceId)1006);
+		if (owned <= 0)
+		{
+			UISystem.ShowDialog(TextManager.GetText("speed_up_no_order"));
+			return;
+		}
+		bool arrived;
+		string arriveText = item.ExpectArriveTime(1, out arrived);
+		UISystem.ShowDialog(string.Format(TextManager.GetText("speed_up_confirm"), arriveText, owned), string.Empty, ConfirmStyle.YesNo, XiaoChanStyle.normal,
+			(yes) => { if (yes) NetworkManager.ACSpeedUp(item.TroopId, ACSpeedUpFinish); });
+	}
+
+	void ACSpeedUpFinish(JsonObject data)
+	{
+		Debug.Log(string.Format("ACSpeedUpFinish --------------- data:{0}", data));
+		if (System.Convert.ToInt32(data["code"]) != NetworkManager.CODE_OK)
+		{
+			UISystem.ShowDialog(data["msg"].ToString());
+			return;
+		}
+		GameSystem.Resources[(ResourceId)1006].SetCount(Convert.ToInt32(data["propNum"]));
+		NetworkManager.GetCitySummery(ChosenCityNo, Player.Family != null && Player.Family.OwnCityList.Contains(ChosenCityNo), CitySummary.GetCitySummeryFinish);
 	}
 
 	public void SetAtkCityArmysFinish(JsonObject data)

@@ -1,3 +1,4 @@
+// Stand-in for the battle scene's manager (a renderer, not rebuilt): only what BattleUI shows.
 using UnityEngine;
 
 public class BattleManager

@@ -26,27 +26,11 @@ public class City
 	public static int Level
 	{
 		get { return level; }
-		set
-		{
-			level = value;
-			if (Instance.Event_LevelChanged != null)
-			{
-				Instance.Event_LevelChanged();
-			}
-		}
 	}
 
 	public static int SubCityCount
 	{
 		get { return subCityCount; }
-		set
-		{
-			subCityCount = value;
-			if (Instance.Event_SubCityCountChanged != null)
-			{
-				Instance.Event_SubCityCountChanged();
-			}
-		}
 	}
 
 	public static int SubCityLimit

@@ -5,7 +5,7 @@ using SLGSanGuo.DataClass;
 /// <summary>
 /// Hands out the data tables. Each table is loaded once, through Resources.Load from
 /// "Datas/&lt;TableName&gt;" (a table kept per chapter from "Datas/&lt;TableName&gt;&lt;chapter&gt;", e.g.
-/// "Datas/FactionMapDatas1"), and kept until Clear.
+/// "Datas/FactionMapDatas1"), and kept.
 /// </summary>
 public class DataManager
 {
@@ -20,14 +20,6 @@ public class DataManager
 			tables[path] = table;
 		}
 		return (T)table;
-	}
-
-	/// <summary>
-	/// Drops every loaded table, so the next getter loads it again.
-	/// </summary>
-	public static void Clear()
-	{
-		tables.Clear();
 	}
 
 	public static TextDatas GetTextDatas(bool reload = false)

@@ -101,6 +101,11 @@ public class GameManager : MonoBehaviour
 			GameSystem.Heros[(HeroId)Convert.ToInt32(hero.Key)].Level = Convert.ToInt32(hero.Value);
 			GameSystem.Heros[(HeroId)Convert.ToInt32(hero.Key)].Gained = true;
 		}
+		foreach (var building in (JsonObject)data["buildings"])
+		{
+			GameSystem.Buildings[(BuildingId)Convert.ToInt32(building.Key)].Level = Convert.ToInt32(building.Value);
+		}
+		ItemHelper.ReceiveItems(data["items"] as JsonObject, false, false);
 
 		GameState = State.LoadScenes;
 		SceneManager.Instance.Event_ScenesMergeFinish += ScenesMergeFinish;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SimpleJson;
 using UnityEngine;
 
@@ -19,6 +20,16 @@ public class HeroChoosingUI : BaseUI
 	{
 		Debug.Log(string.Format("DispatchHeroToSoldierCallback --------------- data:{0}", data));
 		ShowRefusal(data);
+		if (System.Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK)
+		{
+			// The soldier's invade storage takes the heroes the server now holds there.
+			List<Hero> heros = new List<Hero>();
+			foreach (object id in (JsonArray)data["heros"])
+			{
+				heros.Add(GameSystem.Heros[(HeroId)System.Convert.ToInt32(id)]);
+			}
+			GameSystem.Soldiers[(SoldierId)System.Convert.ToInt32(data["sid"])].InvadeSoldierStorage.SetHerosToList(heros);
+		}
 	}
 
 	/// <summary>

@@ -14,12 +14,13 @@ public class ItemHelper
 	}
 
 	/// <summary>
-	/// Adds an item icon (Prefab/BaseIconItem) under root and shows the item on it.
+	/// Shows the item on the item icon under root, adding one (Prefab/BaseIconItem) if there is none.
 	/// </summary>
-	public static BaseIconItem GetIconItem(BaseAdaptedItemData itemData, Transform root, bool showCount = true)
+	public static BaseIconItem GetIconItem(BaseAdaptedItemData itemData, Transform root, bool showCount = false)
 	{
-		GameObject obj = NGUITools.AddChild(root.gameObject, Resources.Load("Prefab/BaseIconItem") as GameObject);
-		BaseIconItem iconItem = obj.GetComponent<BaseIconItem>();
+		BaseIconItem[] icons = root.GetComponentsInChildren<BaseIconItem>(true);
+		BaseIconItem iconItem = icons.Length > 0 ? icons[0]
+			: NGUITools.AddChild(root.gameObject, Resources.Load("Prefab/BaseIconItem") as GameObject).GetComponent<BaseIconItem>();
 		iconItem.SetItemData(itemData, showCount);
 		return iconItem;
 	}

@@ -199,6 +199,12 @@ public class NetworkManager
 		Send(Msg("troopId", troopId, "defTroopId", defTroopId, "peerUid", peerUid, "defName", defName), callback);
 	}
 
+	/// <summary>Uses one speed-up order on my army on its way. Answer: troopId, arrive, propNum (orders left).</summary>
+	public static void ACSpeedUp(int troopId, Action<JsonObject> callback)
+	{
+		Send(Msg("troopId", troopId), callback);
+	}
+
 	public static void UpdatePreFightWinnerForce(int troopId, int force, Action<JsonObject> callback)
 	{
 		Send(Msg("troopId", troopId, "force", force), callback);

@@ -89,14 +89,6 @@ public class Player
 	public static int AP_Limit
 	{
 		get { return apLimit; }
-		set
-		{
-			apLimit = value;
-			if (Instance.Event_APLimitChanged != null)
-			{
-				Instance.Event_APLimitChanged();
-			}
-		}
 	}
 
 	public static int YuanBao

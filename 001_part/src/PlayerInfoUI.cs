@@ -9,6 +9,7 @@ public class PlayerInfoUI : BaseUI
 
 	void Start()
 	{
+		UISystem.Instance.playerInfoUI = this;
 		pageGameObject.SetActive(false);
 		playerInfoContent.Init();
 	}

@@ -1,3 +1,4 @@
+// Stand-in for the battle scene's setup (a renderer, not rebuilt): hands the battle to BattleUI.
 using SimpleJson;
 using UnityEngine;
 
@@ -28,5 +29,6 @@ public class PreBattleUI : BaseUI
 	public void FightCallback(JsonObject data)
 	{
 		mBattleData = data;
+		UISystem.Instance.battleUI.ShowBattle(data);
 	}
 }

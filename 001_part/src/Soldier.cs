@@ -82,36 +82,6 @@ public class Soldier
 	public int Level
 	{
 		get { return mData.Level; }
-		set
-		{
-			mData.Level = value;
-			mPreparedData.Level = value;
-			mInvadeSoldierStorage.RenewFightingPower();
-			mAttackCityPreparedSoldierStorage.RenewFightingPower();
-			if (Event_Level_Changed != null)
-			{
-				Event_Level_Changed();
-			}
-		}
-	}
-
-	/// <summary>
-	/// The star, 0 to 2.
-	/// </summary>
-	public int ELevel
-	{
-		get { return mData.Star; }
-		set
-		{
-			mData.Star = value;
-			mPreparedData.Star = value;
-			mInvadeSoldierStorage.RenewFightingPower();
-			mAttackCityPreparedSoldierStorage.RenewFightingPower();
-			if (Event_ELevel_Changed != null)
-			{
-				Event_ELevel_Changed();
-			}
-		}
 	}
 
 	public int DisplayLevel

@@ -31,6 +31,7 @@ public class UISystem : MonoBehaviour
 	[HideInInspector] public BuildingUI buildingUI;
 	[HideInInspector] public ArmyTrainChoosingUI armyTrainChoosingUI;
 	[HideInInspector] public ArmyGroupUI armyGroupUI;
+	[HideInInspector] public PlayerInfoUI playerInfoUI;
 
 	private List<BaseUI> mPageStack = new List<BaseUI>();
 

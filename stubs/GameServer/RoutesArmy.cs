@@ -31,6 +31,49 @@ public partial class GameWorld
 		holder["heros"] = heros.DeepClone();
 	}
 
+	/// <summary>The player's soldiers at home as a troop: [{sid, num, pos, heros:[{id, level}]}].</summary>
+	JsonArray MyTroop()
+	{
+		JsonArray troop = new JsonArray();
+		foreach (var kv in ArmyData["soldiers"].AsObject().Where(kv => Int(kv.Value.AsObject(), "num") > 0))
+			troop.Add(new JsonObject { ["sid"] = int.Parse(kv.Key), ["num"] = Int(kv.Value.AsObject(), "num"), ["pos"] = troop.Count,
+				["heros"] = new JsonArray(kv.Value["heros"].AsArray().Select(id => (JsonNode)new JsonObject { ["id"] = id.GetValue<int>(), ["level"] = ArmyData["heros"][id.ToString()].DeepClone() }).ToArray()) });
+		return troop;
+	}
+
+	/// <summary>Adds what a reward gives to the world: a hero (level 1) or soldiers to the army, props and
+	/// hero souls to the player's items (kept as a reward: type, id, num).</summary>
+	void Give(int type, int id, int num)
+	{
+		if (type == 2)
+		{
+			if (!ArmyData["heros"].AsObject().ContainsKey(id.ToString()))
+				ArmyData["heros"][id.ToString()] = 1;
+		}
+		else if (type == 3)
+			ArmyData["soldiers"][id.ToString()]["num"] = Int(ArmyData["soldiers"][id.ToString()].AsObject(), "num") + num;
+		else
+		{
+			JsonArray nums = Player["items"]["num"].AsArray();
+			int i = ItemIndex(type, id);
+			nums[i] = nums[i].GetValue<int>() + num;
+		}
+	}
+
+	/// <summary>The index of the player's item of that type and id, added with none if new.</summary>
+	int ItemIndex(int type, int id)
+	{
+		JsonObject items = Player["items"].AsObject();
+		JsonArray types = items["type"].AsArray(), ids = items["id"].AsArray();
+		for (int i = 0; i < types.Count; i++)
+			if (types[i].GetValue<int>() == type && ids[i].GetValue<int>() == id)
+				return i;
+		types.Add(type);
+		ids.Add(id);
+		items["num"].AsArray().Add(0);
+		return types.Count - 1;
+	}
+
 	/// <summary>heros: hero ids, bid. Refused for an unknown building, more heroes than its slots or a hero not owned.</summary>
 	[Route]
 	JsonObject DispatchHeroToBuilding(JsonObject msg)

@@ -85,10 +85,28 @@ public partial class GameWorld
 		AttackCity["fightCount"] = count - 1;
 		int diamonds = loseForce / 100;
 		Player["diamond"] = Int(Player, "diamond") + diamonds;
-		JsonObject battle = Ok("atkName", atk["nick"], "defName", def["nick"], "atkTroop", atk["troop"], "defTroop", def["troop"], "atkWin", atkWin);
+		JsonObject battle = Ok("atkName", atk["nick"], "defName", def["nick"], "atkTroop", atk["troop"], "defTroop", def["troop"], "winner", atkWin ? 1 : -1);
 		battle.Remove("code");
 		JsonObject reward = new JsonObject { ["type"] = new JsonArray(1), ["id"] = new JsonArray(1), ["num"] = new JsonArray(diamonds) };
 		return Ok("nSiegePK", count - 1, "battleInfo", battle, "reward", reward, "wintroopid", winner["troopId"], "wintroop", winner["troop"]);
+	}
+
+	/// <summary>Uses one speed-up order (prop 1006) on my army not yet arrived: it arrives speedUpOrder seconds earlier.
+	/// arrive (server ms) and the orders left, propNum.</summary>
+	[Route]
+	JsonObject ACSpeedUp(JsonObject msg)
+	{
+		JsonObject city;
+		JsonObject army = CityArmy(Int(msg, "troopId"), out city);
+		if (army == null || Int(army, "uid") != Int(Player, "uid") || ArmyTime(army, "arriveIn") <= Now)
+			return Fail("no such troop on its way");
+		JsonArray nums = Player["items"]["num"].AsArray();
+		int i = ItemIndex(6, 1006);
+		if (nums[i].GetValue<int>() <= 0)
+			return Fail("no speed-up order");
+		nums[i] = nums[i].GetValue<int>() - 1;
+		army["arriveIn"] = army["arriveIn"].GetValue<long>() - Int(AttackCity, "speedUpOrder") * 1000L;
+		return Ok("troopId", army["troopId"], "arrive", ArmyTime(army, "arriveIn"), "propNum", nums[i]);
 	}
 
 	/// <summary>Stores the force the client computed for the duel's winner.</summary>
@@ -103,7 +121,7 @@ public partial class GameWorld
 		return Ok("troopId", army["troopId"], "force", army["force"]);
 	}
 
-	/// <summary>The siege log's fight to replay; peerUid is its defender (0 for the city's guards).</summary>
+	/// <summary>The siege log's fight to replay, as a battle (atkName, defName, winner); peerUid is its defender (0 for the city's guards).</summary>
 	[Route]
 	JsonObject ACViewPklog(JsonObject msg)
 	{
@@ -111,7 +129,7 @@ public partial class GameWorld
 			foreach (JsonNode log in city["logs"].AsArray())
 				if (Int(log.AsObject(), "pkLogId") == Int(msg, "pkLogId"))
 				{
-					JsonObject answer = Ok();
+					JsonObject answer = Ok("atkName", log["atk"], "defName", log["def"], "winner", log["atkWin"].GetValue<bool>() ? 1 : -1);
 					foreach (var kv in log.AsObject())
 						answer[kv.Key] = kv.Value.DeepClone();
 					return answer;

@@ -2,7 +2,7 @@
 // joining or applying to a team, the leader's applications, a troop's detail, my troop's fights and a
 // fight's replay, another player's card. State: world.json "factionTeams": pageSize, teamPrice,
 // teamSize (member slots), players {"uid": {nick, serverid, icon, vip, faction, power, troop}} (the
-// player's own card comes from "player" and "faction"), teams [{tid (its leader's uid), faction,
+// player's own card comes from "player", "faction" and his army), teams [{tid (its leader's uid), faction,
 // siteID (server form), siteIDFrom (0 once arrived), hourArrive, cycleArrive, tIndex, freeJoin,
 // member [uids], dead [uids]}], applies {"tid": [uids]}, pkLogs [{logID, siteID, uid1 (of side 1),
 // uid2 (of side 2), atkSide (the attacking side), winner (for the attacker: 1 won, -1 lost, 0 tie)}].
@@ -26,6 +26,7 @@ public partial class GameWorld
 			card["icon"] = Player["headIcon"].DeepClone();
 			card["faction"] = FactionState["myFaction"].DeepClone();
 			card["power"] = FactionState.ContainsKey("myPower") ? FactionState["myPower"].DeepClone() : 0;
+			card["troop"] = MyTroop();
 		}
 		return card;
 	}
@@ -234,7 +235,7 @@ public partial class GameWorld
 			.Select(l => (JsonNode)LogRow(l)).ToList(), "logSize", "logList");
 	}
 
-	/// <summary>A fight's replay: both sides' names and troops, the attacking side and the winner.</summary>
+	/// <summary>A fight's replay: both sides' names and troops, the attacking side and the winner, as a battle (atkName, defName, winner).</summary>
 	[Route]
 	JsonObject FactionPKLogReview(JsonObject msg)
 	{
@@ -248,6 +249,8 @@ public partial class GameWorld
 			answer["nick" + i] = card["nick"].DeepClone();
 			answer["troop" + i] = card["troop"].DeepClone();
 		}
+		answer["atkName"] = answer["nick" + Int(log, "atkSide")].DeepClone();
+		answer["defName"] = answer["nick" + (3 - Int(log, "atkSide"))].DeepClone();
 		return answer;
 	}
 

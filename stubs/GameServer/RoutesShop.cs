@@ -15,8 +15,10 @@ public partial class GameWorld
 		return Shop[list].AsArray().Select(n => n.AsObject()).FirstOrDefault(o => Int(o, idKey) == id);
 	}
 
-	static JsonObject ShopReward(int type, int id, int num)
+	/// <summary>Gives the goods to the player and answers them as a reward.</summary>
+	JsonObject ShopReward(int type, int id, int num)
 	{
+		Give(type, id, num);
 		return new JsonObject { ["type"] = new JsonArray(type), ["id"] = new JsonArray(id), ["num"] = new JsonArray(num) };
 	}
 

@@ -6,8 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Soldier storages, the hero dispatch chain against the server's "army", the resource agents,
-/// equipment production and the workshop's prop items, on the booted game's GameSystem (which lives
-/// across tests, so each test empties what it uses).
+/// equipment production and the workshop's prop items, on the booted game's GameSystem.
 /// </summary>
 public class ArmyTests
 {
@@ -18,11 +17,10 @@ public class ArmyTests
 
 	static void Reset()
 	{
-		City.Level = 1;
 		foreach (Soldier soldier in GameSystem.Soldiers.Values)
 		{
-			soldier.Level = 1;
-			soldier.ELevel = 0;
+			soldier.Data.Level = 1;
+			soldier.Data.Star = 0;
 			soldier.SetCount(SoldierState.Invade, 0);
 			soldier.SetCount(SoldierState.AttackCity, 0);
 			soldier.InvadeSoldierStorage.RemoveAllHeroes();
@@ -99,9 +97,9 @@ public class ArmyTests
 			Assert.Equal((13035 + 50000 + 490 + 265) / 10, army.FightingPower);
 			spear.SetCount(SoldierState.Invade, 2000);                          // army level 1 holds 1000
 			Assert.Equal((26070 + 100000 + 755) / 10, army.FightingPower);
-			spear.ELevel = 1;                                                    // 20 + 24, hp 200
-			Assert.Equal((52140 + 200000 + 755) / 10, army.FightingPower);
-			spear.Level = 2;                                                     // 22 + 26, hp 220, holds 2000
+			spear.Data.Star = 1;                                                 // 20 + 24, hp 200
+			spear.Data.Level = 2;                                                // + 2 + 2, hp + 20, holds 2000
+			spear.SetCount(SoldierState.Invade, 2000);
 			Assert.Equal((113760 + 440000 + 755) / 10, army.FightingPower);
 			spear.SetCount(SoldierState.Invade, 0);
 			Assert.Equal(755 / 10, army.FightingPower);
@@ -118,6 +116,8 @@ public class ArmyTests
 			List<Hero> empty = null;
 			new DispatchTaskChain().Run(f => empty = f);
 			Assert.Empty(empty);
+			S(1002).SetCount(SoldierState.Invade, 300);
+			int fightingPower = Player.TotalFightingPower;
 
 			List<Hero> failed = RunChain(
 				new SingleBuildingDisptachTask((BuildingId)2, new List<Hero> { H(1), H(2) }),
@@ -130,6 +130,9 @@ public class ArmyTests
 			Assert.Equal("[1]", Army(world)["soldiers"]["1002"]["heros"].ToJsonString());
 			Assert.Equal("[]", Army(world)["soldiers"]["1001"]["heros"].ToJsonString());
 			Assert.Equal(0, (int)Army(world)["familyTeam"]);
+			Assert.Equal(new[] { 1 }, Ids(S(1002).InvadeSoldierStorage.Heros));
+			Assert.Empty(S(1001).InvadeSoldierStorage.Heros);
+			Assert.True(Player.TotalFightingPower > fightingPower);
 		}
 	}
 
@@ -180,19 +183,13 @@ public class ArmyTests
 	}
 
 	[Fact]
-	public void ResourceAgents_StandForAPCiviliansAndASoldier()
+	public void SoldierResourceAgent_CountIsTheSoldiersStockBothWays_UnlockedFollowsTheSoldier()
 	{
 		using (TestWorld.Boot())
 		{
 			Reset();
-			Resource ap = GameSystem.Resources[ResourceId.ActionPoint], civilian = GameSystem.Resources[ResourceId.Civilian];
-			Assert.Equal(new object[] { "Action points", "game_ap", true }, new object[] { ap.NameText, ap.SpriteNameText, ap.Unlocked });
-			Assert.Equal(new object[] { "Civilians", "resource_4", true }, new object[] { civilian.NameText, civilian.SpriteNameText, civilian.Unlocked });
-
 			Soldier spear = S(1001);
 			Resource agent = GameSystem.Resources[(ResourceId)71001];
-			Assert.Equal(new object[] { "Spearmen", "Foot soldiers with spears.", "resource_soldier", 1, (int)ResourceType.Soldier, "soldier_1001" },
-				new object[] { agent.NameText, agent.DescriptionText, agent.SpriteNameText, agent.ResourceData.Quality, agent.ResourceData.ResourceType, agent.ResourceData.Image });
 			int changes = 0;
 			agent.Event_CountChanged += r => changes++;
 			spear.SetCount(SoldierState.Invade, 250);
@@ -250,13 +247,17 @@ public class ArmyTests
 			Assert.Equal(new object[] { "hero_soul_fg_5", "hero_soul_bg_5", "Person", "hero_2", false },
 				new object[] { soulItem.outlineSprite.spriteName, soulItem.backgroundSprite.spriteName, soulItem.outlineSprite.atlas.name,
 					soulItem.iconRoot.GetComponentsInChildren<BaseIconItem>()[0].iconSprite.spriteName, soulItem.commonContent.activeSelf });
+			EngineRunner.Call("WorkshopUI", "SetPageVisible", "true", "0", "0");
+			BaseIconItem soulIcon = Assert.Single(workshop.propGrid.transform.Find("prop_80002").GetComponent<PropResourceItem>().iconRoot.GetComponentsInChildren<BaseIconItem>());
+			Assert.False(soulIcon.countLabel.gameObject.activeSelf);
+			soulItem = workshop.propGrid.transform.Find("prop_80002").GetComponent<PropResourceItem>();
+			item = workshop.propGrid.transform.Find("prop_1006").GetComponent<PropResourceItem>();
 
 			prop.SetCount(1);
 			Assert.Equal("1", item.countLabel.text);
 			EngineRunner.Call("PropResourceItem@prop_1006", "ItemOnClick");
 			Assert.Equal("Brings an army 10 minutes closer to its target.", TestWorld.Dialog);
 			Assert.True(UISystem.Instance.dialog.noButton.activeSelf);
-			EngineRunner.Call("CommonDialog", "YesButtonOnClick");
 
 			EngineRunner.Call("PropResourceItem@prop_80002", "ItemOnClick");
 			Assert.True(workshop.resolveHeroSoulDialog.gameObject.activeSelf);
@@ -272,10 +273,6 @@ public class ArmyTests
 			soulItem.ItemOnClick();
 			Assert.Equal("Foot soldiers with spears.", TestWorld.Dialog);
 			Assert.False(UISystem.Instance.dialog.noButton.activeSelf);
-			foreach (PropResourceItem i in workshop.GetComponentsInChildren<PropResourceItem>(true))
-				i.Resource = null;                                               // GameSystem outlives the world
-			soul.SetCount(0);
-			Reset();
 		}
 	}
 }

@@ -102,7 +102,30 @@ public class AttackCityTests
 	}
 
 	[Fact]
-	public void PreAttackDuel_ChoosesOnlyMyArrivedArmy_FightsWithTheCount_ThenReportsTheWinnerAndRefetches()
+	public void SpeedUp_WithoutOrdersSaysSo_ElseAsksWithTheArrivalAfterOne_UsesOneAndRefetchesTheEarlierArrival()
+	{
+		using (TestWorld world = TestWorld.Boot())
+		{
+			ShowCity();
+			Card(102).SpeedUpButtonOnClick();
+			Assert.Equal("You have no forced march order.", TestWorld.Dialog);
+			UISystem.Instance.dialog.YesButtonOnClick();
+
+			world.Server.World.Player["items"] = JsonNode.Parse("{\"type\": [6], \"id\": [1006], \"num\": [2]}");
+			GameSystem.Resources[(ResourceId)1006].SetCount(2);
+			long arrive = Card(102).ArriveTimeStamp;
+			GameSystem.SetServerTime(arrive - 900500);
+			Card(102).SpeedUpButtonOnClick();
+			Assert.Equal("Use a forced march order? The army would arrive in 00:05:00. Orders owned: 2", TestWorld.Dialog);
+			UISystem.Instance.dialog.YesButtonOnClick();
+			TestWorld.Until(() => Card(102).ArriveTimeStamp != arrive, "the summary was not fetched again");
+			Assert.Equal(arrive - 600000, Card(102).ArriveTimeStamp);
+			Assert.Equal(1, GameSystem.GetResourceCount((ResourceId)1006));
+		}
+	}
+
+	[Fact]
+	public void PreAttackDuel_ChoosesOnlyMyArrivedArmy_HeadIconShowsMyInfo_FightsWithTheCount_ShowsAndCreditsTheReward_ThenReportsTheWinnerAndRefetches()
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
@@ -112,6 +135,8 @@ public class AttackCityTests
 			Assert.True(duel.gameObject.activeSelf);
 			AttackCityArmyItem[] mine = duel.grid.GetComponentsInChildren<AttackCityArmyItem>();
 			Assert.Equal(new[] { 101, 102 }, mine.Select(item => item.TroopId));
+			mine[1].HeadIconOnClick();
+			Assert.True(UISystem.Instance.playerInfoUI.IsVisible);
 			Assert.True(mine.All(item => item.selectButton.gameObject.activeSelf && !item.playerNameLabel.gameObject.activeSelf));
 
 			mine[1].ButtonSelectOnClick();
@@ -134,6 +159,10 @@ public class AttackCityTests
 			Assert.NotEqual(5200, (int)winner["force"]);
 			Assert.Equal("Power: " + (int)winner["force"], Card(101).fightForceLabel.text);
 			Assert.Equal(1041, (int)world.Server.World.Player["diamond"]);
+			BattleUI battle = UISystem.Instance.battleUI;
+			Assert.Equal(new[] { "Liu Bei", "Xiahou Dun", "You attack", "Winner: Liu Bei", "Diamond x 41" },
+				new[] { battle.attackerNameLabel, battle.defencerNameLabel, battle.mySideLabel, battle.winnerLabel, battle.rewardLabel }.Select(l => l.text));
+			Assert.Equal(1041, Player.YuanBao);
 
 			EngineRunner.Call("AttackCityArmyItem@army301", "ButtonAttackHimOnClick");
 			duel.grid.GetComponentsInChildren<AttackCityArmyItem>()[0].ButtonSelectOnClick();
@@ -143,35 +172,39 @@ public class AttackCityTests
 	}
 
 	[Fact]
-	public void SiegeLogReplay_HidesThePages_AndPlaysMeAsDefenderOnMyFamilysCityUnlessTheGuardsDefended()
+	public void SiegeLogReplay_HidesThePages_AndPlaysMeAsDefenderOnMyFamilysCityUnlessTheGuardsDefended_ClosingReturns()
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
-			foreach (string[] replay in new[] { new[] { "9001", "False" }, new[] { "9002", "True" }, new[] { "9001/nofamily", "True" } })
+			BattleUI battle = UISystem.Instance.battleUI;
+			foreach (string[] replay in new[] { new[] { "9001", "False", "Cao Ren", "Winner: Zhang Fei" }, new[] { "9002", "True", "Xiahou Dun", "Winner: Xiahou Dun" }, new[] { "9001/nofamily", "True", "Cao Ren", "Winner: Zhang Fei" } })
 			{
 				if (replay[0].EndsWith("/nofamily"))
 					Player.Family = null;
 				ShowCity();
 				UISystem.Instance.worldMapUI.SetPageVisible(true);
-				UISystem.Instance.battleUI.SetPageVisible(false);
 				BattleManager.iAmAttacker = replay[1] != "True";
 				EngineRunner.Call("AttackCityProgressItem@log" + replay[0].Split('/')[0], "OnClick");
 				TestWorld.Until(() => UISystem.Instance.battleUI.IsVisible, "the replay did not open");
 				Assert.False(UI.IsVisible || UISystem.Instance.worldMapUI.IsVisible || UISystem.Instance.cityUI.IsVisible);
 				Assert.Equal(bool.Parse(replay[1]), BattleManager.iAmAttacker);
 				Assert.Equal(BattleType.Invade, UISystem.Instance.preBattleUI.BattleType);
+				Assert.Equal(new[] { replay[2], replay[3], replay[1] == "True" ? "You attack" : "You defend", "" },
+					new[] { battle.attackerNameLabel, battle.winnerLabel, battle.mySideLabel, battle.rewardLabel }.Select(l => l.text));
+
+				battle.OnCloseButtonClick();
+				Assert.True(UI.IsVisible && !battle.IsVisible && !UI.ShowPKLog);
 			}
 		}
 	}
 
 	[Fact]
-	public void ArmyWidgets_LeaderForASoldierType_SoldierIconNumberAndDisabledState()
+	public void ArmyWidgets_LeaderForASoldierType_SoldierIcon_DisablingReplacesTheNumber_EnablingClearsIt()
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
 			AttackCityArmy army = Add<AttackCityArmy>("AttackCityArmy");
 			army.SoldierId = (SoldierId)1002;
-			Assert.Equal((SoldierId)1002, army.SoldierId);
 			Assert.Equal(GameSystem.Soldiers[(SoldierId)1002].SpriteNameText, army.battleArmyItem.soldierSprite.spriteName);
 			Assert.Single(army.leaders, leader => leader.activeSelf);
 
@@ -179,7 +212,6 @@ public class AttackCityTests
 			item.SoldierId = (SoldierId)1001;
 			item.NumberText = "300";
 			Assert.Equal(GameSystem.Soldiers[(SoldierId)1001].SpriteNameText, item.armyIcon.spriteName);
-			Assert.Equal("300", item.NumberText);
 			item.EnableArmy = false;
 			Assert.True(item.armyMask.gameObject.activeSelf);
 			Assert.False(item.GetComponent<BoxCollider2D>().enabled);
@@ -187,6 +219,7 @@ public class AttackCityTests
 			item.EnableArmy = true;
 			Assert.False(item.armyMask.gameObject.activeSelf);
 			Assert.True(item.GetComponent<BoxCollider2D>().enabled);
+			Assert.Equal("", item.numLabel.text);
 		}
 	}
 
@@ -235,16 +268,10 @@ public class AttackCityTests
 			Assert.Equal(a.NameText, choice.nameLabel.text);
 			Assert.Equal(a.SpriteNameText, choice.imageSprite.spriteName);
 			Assert.Equal(a.FinalAttack.ToString(), choice.attackLabel.text);
-			int levelA = a.Level, levelB = b.Level;
 			choice.Soldier = b;
-			a.Level = 3;
 			Assert.Equal(b.NameText, choice.nameLabel.text);
 			Assert.Equal("Lv." + b.DisplayLevel, choice.levelLabel.text);
-			b.Level = 2;
-			Assert.Equal("Lv.2", choice.levelLabel.text);
 			Assert.Equal(b.FinalHP.ToString(), choice.hpLabel.text);
-			a.Level = levelA;
-			b.Level = levelB;
 
 			UISystem.Instance.armyTrainChoosingUI.SetPageVisible(true);
 			choice.ItemOnClick();

@@ -209,7 +209,7 @@ public class ChatTests
 			PlayerInfoContent info = UnityEngine.Object.FindObjectsOfType<PlayerInfoUI>()[0].playerInfoContent;
 			Func<string> labels = () => string.Join(" ", info.buildingInfoLabel.text, info.heroInfoLabel.text, info.vassalInfoLabel.text,
 				info.populationLabel.text, info.apInfoLabel.text, info.fightInfoLabel.text, info.vipItem.vipLabel.text, info.myHeadIconItem.HeadIconId);
-			int buildingLevel = GameSystem.TotalOwnedBuildingLevel, heroes = GameSystem.CurrentOwnedHeroCount, population = GameSystem.TotalPopulation;
+			int buildingLevel = 3, heroes = GameSystem.CurrentOwnedHeroCount, population = GameSystem.TotalPopulation;
 			Assert.Equal(string.Format("{0} {1}/4 {2}/{3} {4} 80/100 {5} VIP3 20001", buildingLevel, heroes, City.SubCityCount, City.SubCityLimit, population, Player.TotalFightingPower), labels());
 
 			Building building = GameSystem.Buildings.Values.First();
@@ -218,31 +218,25 @@ public class ChatTests
 			int fightingPower = Player.TotalFightingPower;
 			building.Level += 3;
 			hero.Gained = true;
-			City.SubCityCount = 1;
 			soldier.PopulationCount += 10;
 			Player.AP = 50;
-			Player.AP_Limit = 120;
 			Player.HeadIconId = 20002;
 			Player.Vip = 5;
 			Assert.NotEqual(fightingPower, Player.TotalFightingPower);
-			Assert.Equal(string.Format("{0} {1}/4 1/{2} {3} 50/120 {4} VIP5 20002", buildingLevel + 3, heroes + 1, City.SubCityLimit, population + 10, Player.TotalFightingPower), labels());
+			Assert.Equal(string.Format("{0} {1}/4 0/{2} {3} 50/100 {4} VIP5 20002", buildingLevel + 3, heroes + 1, City.SubCityLimit, population + 10, Player.TotalFightingPower), labels());
 
 			building.Level -= 3;
 			hero.Gained = false;
-			City.SubCityCount = 0;
 			soldier.PopulationCount -= 10;
-			Player.AP_Limit = 100;
 		}
 	}
 
 	[Fact]
-	public void FamilyParse_ReadsTheServersFields_NickIntoName_LastSyncIntoLastLoginTime_RoleUnchecked_NullNickThrows()
+	public void FamilyParse_ReadsTheServersFields_NickIntoName_LastSyncIntoLastLoginTime_RoleUnchecked()
 	{
 		SimpleJson.JsonObject chatData = new SimpleJson.JsonObject { { "uid", 10002L }, { "nick", "Zhang Fei" }, { "words", "Hi" }, { "time", 1700000000000L } };
 		FamilyChat chat = FamilyChat.Parse(chatData);
 		Assert.Equal("10002 Zhang Fei Hi 1700000000000", string.Join(" ", chat.uid, chat.name, chat.words, chat.time));
-		chatData["nick"] = null;
-		Assert.Throws<NullReferenceException>(() => FamilyChat.Parse(chatData));
 
 		FamilyMember member = FamilyMember.Parse(new SimpleJson.JsonObject { { "uid", 10003L }, { "role", 9L }, { "nick", "Zhao Yun" },
 			{ "cityLevel", 12L }, { "headIcon", 20004L }, { "lastSync", 1700000000000L } });

@@ -22,14 +22,14 @@ public class DataTablesTests : IDisposable
 		Directory.CreateDirectory(Path.Combine(root, "Datas"));
 		Resources.Root = root;
 		EngineRunner.Reset();
-		DataManager.Clear();
+		TestWorld.FreshStatics(typeof(DataManager));
 	}
 
 	public void Dispose()
 	{
 		Resources.Root = savedRoot;
 		EngineRunner.Reset();
-		DataManager.Clear();
+		TestWorld.FreshStatics(typeof(DataManager));
 		Directory.Delete(root, true);
 	}
 

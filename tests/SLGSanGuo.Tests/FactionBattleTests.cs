@@ -241,12 +241,12 @@ public class FactionBattleTests
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
-			Enter();
-			foreach (FactionBattlePhase phase in new[] { FactionBattlePhase.Join, FactionBattlePhase.Fight, FactionBattlePhase.Rest, FactionBattlePhase.Reward })
+			foreach (FactionBattlePhase phase in new[] { FactionBattlePhase.Join, FactionBattlePhase.Operate, FactionBattlePhase.Fight, FactionBattlePhase.Rest, FactionBattlePhase.Reward })
 			{
-				FactionBattleUI.CurrentPhase = phase;
+				Faction(world)["phase"] = (int)phase;
+				Enter();
 				UI.RankButtonOnClick();
-				bool open = phase == FactionBattlePhase.Rest || phase == FactionBattlePhase.Reward;
+				bool open = phase != FactionBattlePhase.Join && phase != FactionBattlePhase.Fight;
 				Assert.Equal(open ? null : "The ranking is not available in this phase.", TestWorld.Dialog);
 				Assert.Equal(open, UI.rankPageBar.activeSelf);
 				if (!open)
@@ -273,7 +273,7 @@ public class FactionBattleTests
 
 			UI.PageChapterButtonCloseOnClick();
 			TestWorld.Until(() => (int)Faction(world)["watching"] == 0, "FactionLeave was not sent");
-			Assert.False(UI.IsVisible);
+			Assert.False(UI.IsVisible || UISystem.Instance.factionBattleShopUI.IsVisible);    // the pages shown on top are popped
 			Assert.Null(UI.factionAtlas);
 			Assert.True(UISystem.Instance.mainUI.IsVisible);
 			Assert.False(UISystem.Instance.cityUI.IsVisible);

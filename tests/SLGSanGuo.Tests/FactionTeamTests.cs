@@ -112,48 +112,32 @@ public class FactionTeamTests
 		}
 	}
 
-	[Fact]
-	public void CreateTeamAndEmptySlot_WithoutASideOrOnTheOtherSide_SayWhy()
+	/// <summary>Opens site 0304 and tries to create a troop there, then to take a free slot on my side's tab or the enemy's.</summary>
+	static void CreateThenTakeSlot(TestWorld world, int faction, string createRefusal, bool enemyTab, string slotRefusal)
 	{
-		using (TestWorld world = TestWorld.Boot())
-		{
-			OpenMap(world, 0);
-			OpenSite("0304");
-			Site.TeamCreateOnClick();
-			CloseDialog(Text("fb_need_join_battle"));
-			Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick();
-			CloseDialog(Text("fb_need_join_battle"));
-
-			OpenMap(world);
-			OpenSite("0304");
-			Site.TeamCreateOnClick();
-			CloseDialog(Text("fb_create_troop_just_self_site"));
+		OpenMap(world, faction);
+		OpenSite("0304");
+		Site.TeamCreateOnClick();
+		CloseDialog(Text(createRefusal));
+		if (enemyTab)
 			Act(Site.TabEnemyTroopOnClick);
-			Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick();
-			CloseDialog(Text("fb_just_join_your_faction"));
-		}
+		Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick();
+		CloseDialog(Text(slotRefusal));
 	}
 
 	[Fact]
-	public void CreateTeamAndEmptySlot_InATroopOrOutsideTheJoinPhase_SayWhy()
+	public void CreateTeamAndEmptySlot_WithoutASide_OnTheOtherSide_InATroop_OrOutsideTheJoinPhase_SayWhy()
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
+			CreateThenTakeSlot(world, 0, "fb_need_join_battle", false, "fb_need_join_battle");
+			CreateThenTakeSlot(world, 1, "fb_create_troop_just_self_site", true, "fb_just_join_your_faction");
+
 			Team(world, 10005)["member"].AsArray().Add(10001);
-			OpenMap(world);
-			OpenSite("0304");
-			Site.TeamCreateOnClick();
-			CloseDialog(Text("fb_has_join_troop"));
-			Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick();
-			CloseDialog(Text("fb_has_join_troop"));
+			CreateThenTakeSlot(world, 1, "fb_has_join_troop", false, "fb_has_join_troop");
 
 			world.Server.World.FactionState["phase"] = 2;
-			OpenMap(world);
-			OpenSite("0304");
-			Site.TeamCreateOnClick();
-			CloseDialog(Text("fb_no_join_phase_no_troop"));
-			Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick();
-			CloseDialog(Text("fb_no_join_phase_no_troop"));
+			CreateThenTakeSlot(world, 1, "fb_no_join_phase_no_troop", false, "fb_no_join_phase_no_troop");
 		}
 	}
 
@@ -192,6 +176,7 @@ public class FactionTeamTests
 			FactionBattleTroopDetailPage detail = UI.troopDetailPage;
 			Act(Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[2].ItemOnClick);
 			Assert.False(detail.chatButton.activeSelf);
+			Assert.EndsWith(" x600", detail.detailArmysTable.transform.GetChild(0).GetComponent<ArmySimpleInfoItem>().nameLabel.text);
 
 			Act(Rows<FactionBattleTeamItem>(Site.troopList)[0].teamMemberItemList[0].ItemOnClick);
 			Assert.True(detail.gameObject.activeSelf && detail.chatButton.activeSelf);
@@ -254,6 +239,9 @@ public class FactionTeamTests
 			Assert.True(UISystem.Instance.battleUI.IsVisible);
 			Assert.False(UI.pageMap.activeSelf);
 			Assert.False(BattleManager.iAmAttacker);
+			Assert.Equal("Zhang Liao", UISystem.Instance.battleUI.attackerNameLabel.text);
+			UISystem.Instance.battleUI.OnCloseButtonClick();
+			Assert.True(UI.pageMap.activeSelf && !FactionBattleUI.ShowPKLog);
 
 			world.Server.World.FactionState["phase"] = 3;
 			OpenMap(world);

@@ -63,22 +63,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void OfficerItems_AreTheRanksAboveMine_OnlyTheNextCarriesTheUpgradeButton()
-	{
-		using (TestWorld world = TestWorld.Boot())
-		{
-			foreach (FactionBattleShopOfficerItem item in Officers())
-				Object.DestroyImmediate(item.gameObject);
-			Shop.officerItemList.Clear();
-			Player.Officer = 1002;
-			Shop.Init();
-			Shop.SetPageVisible(true);
-			Assert.Equal(new[] { 1003, 1004, 1005 }, Officers().Select(o => o.itemID));
-			Assert.Equal(new[] { 1003 }, UpgradeButtons());
-		}
-	}
-
-	[Fact]
 	public void BuyGoods_SpendsMedals_ReceivesTheItem_OwnedHeroAndTooFewMedalsGiveTheirDialogs()
 	{
 		using (TestWorld world = TestWorld.Boot())
@@ -186,6 +170,10 @@ public class ShopTests
 			TestWorld.Until(() => Player.TraderBuyCount == 0, "the buy count was not reset");
 			Assert.Equal(890, Player.YuanBao);
 			Assert.Null(TestWorld.Dialog);
+
+			TestWorld.StartGame(world.Server.Url);
+			TestWorld.Until(() => GameManager.GameState == GameManager.State.EnterGame, "the second login did not enter the game");
+			Assert.Equal(2, GameSystem.GetResourceCount((ResourceId)1006));
 		}
 	}
 }

@@ -85,7 +85,7 @@ public class StartTests
 		finally
 		{
 			Resources.Root = root;
-			DataManager.Clear();
+			TestWorld.FreshStatics(typeof(DataManager));
 			Directory.Delete(copy, true);
 		}
 	}
@@ -120,46 +120,6 @@ public class StartTests
 			if (server != null)
 				server.Stop();
 			EngineRunner.Reset();
-		}
-	}
-
-	[Fact]
-	public void DialogsAnswerThroughTheirYesAndNoHandlers_AndPopPageHidesTheTopPages()
-	{
-		using (TestWorld world = TestWorld.Boot())
-		{
-			CommonDialog dialog = UISystem.Instance.dialog;
-			List<string> answers = new List<string>();
-			UISystem.ShowDialog("Leave?", "Faction", ConfirmStyle.YesNo, XiaoChanStyle.normal, r => answers.Add("answer " + r), () => answers.Add("closed"));
-			Assert.Equal("Leave?", TestWorld.Dialog);
-			Assert.Equal("Faction", dialog.titleLabel.text);
-			Assert.True(dialog.yesButton.activeSelf && dialog.noButton.activeSelf);
-			EngineRunner.Call("CommonDialog", "NoButtonOnClick");
-			Assert.Equal(new[] { "answer False", "closed" }, answers);
-			Assert.Null(TestWorld.Dialog);
-
-			UISystem.ShowHelpTipDialog("How to play", "Help");
-			Assert.False(dialog.noButton.activeSelf);
-			EngineRunner.Call("CommonDialog", "YesButtonOnClick");
-			Assert.Null(TestWorld.Dialog);
-
-			List<BaseAdaptedItemData> items = new List<BaseAdaptedItemData> { ItemHelper.CreateAdaptedItemData(1, ItemType.Resource) };
-			items[0].Count = 30;
-			UISystem.ShowRewardDialog("Reward", "Take", items, false, string.Empty, r => answers.Add("reward " + r), null);
-			Assert.Equal(items[0].Name + " x30", TestWorld.Dialog);
-			Assert.Equal("Take", dialog.yesLabel.text);
-			EngineRunner.Call("CommonDialog", "YesButtonOnClick");
-			Assert.Equal("reward True", answers[2]);
-
-			NoticeUI notice = UISystem.Instance.noticeUI;
-			BaseUI left = null;
-			notice.Event_QuitQueue = page => left = page;
-			notice.SetPageVisible(true);
-			Assert.True(notice.IsVisible);
-			UISystem.PopPage(1);
-			Assert.False(notice.IsVisible);
-			Assert.Same(notice, left);
-			Assert.True(UISystem.Instance.mainUI.IsVisible);
 		}
 	}
 

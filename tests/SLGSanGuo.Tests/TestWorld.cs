@@ -30,7 +30,8 @@ public sealed class TestWorld : IDisposable
 	public static void StartGame(string url)
 	{
 		EngineRunner.Reset();
-		DataManager.Clear();
+		FreshStatics(typeof(DataManager));
+		FreshStatics(typeof(GameSystem), "instance");
 		FreshStatics(typeof(FactionBattleUI));
 		FreshStatics(typeof(DynamicAtlasProvider), "instance", "atlasNameToEnumDict");
 		NetworkManager.Server = url;
@@ -40,7 +41,7 @@ public sealed class TestWorld : IDisposable
 	/// <summary>Sets a type's statics back as a fresh process has them (the game boots once per process):
 	/// its static collections held the last world's objects and requests, so they are emptied; the
 	/// fields named start null.</summary>
-	static void FreshStatics(Type type, params string[] nullFields)
+	public static void FreshStatics(Type type, params string[] nullFields)
 	{
 		foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
 		{
