@@ -1,7 +1,8 @@
 // Stand-in for the game server (army routes): heroes placed in buildings and soldiers, the troop set
 // for an attack on a city and the hero sent with the family team, checked against world.json's
 // "army" (owned heroes id -> level, soldiers with their count and heroes, buildings with their hero
-// slots and heroes, the deploy limit of heroes per soldier).
+// slots and heroes, the deploy limit of heroes per soldier); the player's troop as other routes show it,
+// and what rewards give, added to the army or the player's items.
 using System.Linq;
 using System.Text.Json.Nodes;
 
