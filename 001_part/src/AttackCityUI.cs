@@ -48,7 +48,12 @@ public class AttackCityUI : BaseUI
 	{
 		ChosenCityNo = cityNo;
 		SetPageVisible(true);
-		NetworkManager.GetCitySummery(cityNo, Player.Family != null && Player.Family.OwnCityList.Contains(cityNo), CitySummary.GetCitySummeryFinish);
+		FetchCitySummary();
+	}
+
+	void FetchCitySummary()
+	{
+		NetworkManager.GetCitySummery(ChosenCityNo, Player.Family != null && Player.Family.OwnCityList.Contains(ChosenCityNo), CitySummary.GetCitySummeryFinish);
 	}
 
 	/// <summary>
@@ -143,7 +148,7 @@ public class AttackCityUI : BaseUI
 			return;
 		}
 		GameSystem.Resources[(ResourceId)1006].SetCount(Convert.ToInt32(data["propNum"]));
-		NetworkManager.GetCitySummery(ChosenCityNo, Player.Family != null && Player.Family.OwnCityList.Contains(ChosenCityNo), CitySummary.GetCitySummeryFinish);
+		FetchCitySummary();
 	}
 
 	public void SetAtkCityArmysFinish(JsonObject data)

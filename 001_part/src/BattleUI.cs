@@ -34,16 +34,18 @@ public class BattleUI : BaseUI
 		List<string> rewards = new List<string>();
 		if (battle.ContainsKey("ress"))
 		{
-			JsonObject reward = new JsonObject();
-			reward["type"] = new JsonArray();
-			reward["id"] = new JsonArray();
-			reward["num"] = new JsonArray();
+			// ress in the reward form ReceiveItems takes: {"type":[..],"id":[..],"num":[..]}.
+			JsonArray types = new JsonArray(), ids = new JsonArray(), nums = new JsonArray();
 			foreach (JsonObject res in battle["ress"] as JsonArray)
 			{
-				(reward["type"] as JsonArray).Add(res["type"]);
-				(reward["id"] as JsonArray).Add(res["rid"]);
-				(reward["num"] as JsonArray).Add(res["num"]);
+				types.Add(res["type"]);
+				ids.Add(res["rid"]);
+				nums.Add(res["num"]);
 			}
+			JsonObject reward = new JsonObject();
+			reward["type"] = types;
+			reward["id"] = ids;
+			reward["num"] = nums;
 			foreach (BaseAdaptedItemData item in ItemHelper.ReceiveItems(reward, false, false))
 				rewards.Add(item.Name + " x " + item.Count);
 		}

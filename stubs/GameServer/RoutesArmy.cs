@@ -54,25 +54,25 @@ public partial class GameWorld
 		else if (type == 3)
 			ArmyData["soldiers"][id.ToString()]["num"] = Int(ArmyData["soldiers"][id.ToString()].AsObject(), "num") + num;
 		else
-		{
-			JsonArray nums = Player["items"]["num"].AsArray();
-			int i = ItemIndex(type, id);
-			nums[i] = nums[i].GetValue<int>() + num;
-		}
+			AddItem(type, id, num);
 	}
 
-	/// <summary>The index of the player's item of that type and id, added with none if new.</summary>
-	int ItemIndex(int type, int id)
+	/// <summary>Adds num (0 to read it, less than 0 to take) to the player's item of that type and id; its count now.</summary>
+	int AddItem(int type, int id, int num)
 	{
 		JsonObject items = Player["items"].AsObject();
-		JsonArray types = items["type"].AsArray(), ids = items["id"].AsArray();
-		for (int i = 0; i < types.Count; i++)
-			if (types[i].GetValue<int>() == type && ids[i].GetValue<int>() == id)
-				return i;
-		types.Add(type);
-		ids.Add(id);
-		items["num"].AsArray().Add(0);
-		return types.Count - 1;
+		JsonArray types = items["type"].AsArray(), ids = items["id"].AsArray(), nums = items["num"].AsArray();
+		int i = 0;
+		while (i < types.Count && (types[i].GetValue<int>() != type || ids[i].GetValue<int>() != id))
+			i++;
+		if (i == types.Count)
+		{
+			types.Add(type);
+			ids.Add(id);
+			nums.Add(0);
+		}
+		nums[i] = nums[i].GetValue<int>() + num;
+		return nums[i].GetValue<int>();
 	}
 
 	/// <summary>heros: hero ids, bid. Refused for an unknown building, more heroes than its slots or a hero not owned.</summary>

@@ -100,13 +100,10 @@ public partial class GameWorld
 		JsonObject army = CityArmy(Int(msg, "troopId"), out city);
 		if (army == null || Int(army, "uid") != Int(Player, "uid") || ArmyTime(army, "arriveIn") <= Now)
 			return Fail("no such troop on its way");
-		JsonArray nums = Player["items"]["num"].AsArray();
-		int i = ItemIndex(6, 1006);
-		if (nums[i].GetValue<int>() <= 0)
+		if (AddItem(6, 1006, 0) <= 0)
 			return Fail("no speed-up order");
-		nums[i] = nums[i].GetValue<int>() - 1;
 		army["arriveIn"] = army["arriveIn"].GetValue<long>() - Int(AttackCity, "speedUpOrder") * 1000L;
-		return Ok("troopId", army["troopId"], "arrive", ArmyTime(army, "arriveIn"), "propNum", nums[i]);
+		return Ok("troopId", army["troopId"], "arrive", ArmyTime(army, "arriveIn"), "propNum", AddItem(6, 1006, -1));
 	}
 
 	/// <summary>Stores the force the client computed for the duel's winner.</summary>

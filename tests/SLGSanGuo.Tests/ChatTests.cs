@@ -224,10 +224,6 @@ public class ChatTests
 			Player.Vip = 5;
 			Assert.NotEqual(fightingPower, Player.TotalFightingPower);
 			Assert.Equal(string.Format("{0} {1}/4 0/{2} {3} 50/100 {4} VIP5 20002", buildingLevel + 3, heroes + 1, City.SubCityLimit, population + 10, Player.TotalFightingPower), labels());
-
-			building.Level -= 3;
-			hero.Gained = false;
-			soldier.PopulationCount -= 10;
 		}
 	}
 
