@@ -163,6 +163,7 @@ public class DynamicAtlasLoader
 	public void CancelProvideAtlas(GameObjectWithDynamicSprites whichObject)
 	{
 		mObjectsUseingAtlasDict.Remove(whichObject.gameObject);
+		mObjectWaitForAtlasList.Remove(whichObject);
 		// Unloading is deferred so that an object which cancels and re-requests within the next
 		// frames keeps the atlas. Once the coroutine host is gone, the atlas is unloaded at once.
 		if (mObjectsUseingAtlasDict.Count <= 0 && mEnableDynamicLoad)
@@ -225,7 +226,7 @@ public class DynamicAtlasLoader
 	void LoadAtlas()
 	{
 		// needLoad holds the latest intent. UnloadAtlas clears it, so a bundle that arrives after
-		// an unload is not kept.
+		// an unload is unloaded at once.
 		needLoad = true;
 		if (isLoading)
 			return;
@@ -241,7 +242,11 @@ public class DynamicAtlasLoader
 	{
 		isLoading = false;
 		if (!needLoad)
+		{
+			if (recieveBundle != null)
+				ArtResManager.UnloadAtlasRes(mResPath, recieveBundle, true);
 			return;
+		}
 		// A failed request leaves the bundle null, so a later LoadAtlas asks again. Waiting
 		// objects stay queued.
 		mAssetBundle = recieveBundle;			

@@ -32,6 +32,10 @@ public class ExclusiveShopItem : MonoBehaviour
         {
             GameSystem.Resources[ResourceId.Diamond].Event_CountChanged += UpdateCostLabelColor;
         }
+        else
+        {
+            return;
+        }
         mItemData = ItemHelper.CreateAdaptedItemData(traderData.Goods, (ItemType)traderData.Type);
         mCost = traderData.price;
         mItemCount = traderData.num;
@@ -139,6 +143,6 @@ public class ExclusiveShopItem : MonoBehaviour
 
     public void ShowDiscount()
     {
-        discount.SetActive(false);
+        discount.SetActive(true);
     }
 }

@@ -505,7 +505,7 @@ public class FactionBattleUI : BaseUI
 		SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
 		ShowPage(FactionBattlePages.joinPage);
 		ShowFactionBattleSlider(false);
-		NetworkManager.FactionEnter(FactionEnterFinish);
+		NetworkManager.FactionEnter((data) => { FactionEnterFinish(data); ShowPage(FactionBattlePages.joinPage); });
 	}
 
 	public void MyTeamButtonOnClick()
@@ -591,7 +591,7 @@ public class FactionBattleUI : BaseUI
 			faction2.playerCount = Convert.ToInt32(faction2Data ["playerCount"]);
 			faction2.buffNow = Convert.ToInt32(faction2Data ["buffNow"]);
 
-			if(CurrentFBData == null)
+			if(CurrentFBData == null || CurrentFBData.ID != currentFBID)
 				CurrentFBData = DataManager.GetFactionBattleData(currentFBID);
 			RefreshBaseInfo();
 			RefreshPhaseTime();

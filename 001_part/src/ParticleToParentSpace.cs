@@ -48,7 +48,7 @@ public class ParticleToParentSpace: MonoBehaviour
             Debug.LogError("ParticleToParentSpace : cannot find ParticleSystem");
         }
 
-        isNeedToClip = enableClipToParentPanel;
+        isNeedToClip = false;
         lastWorldPosition = mParentTransform.position;
         mParticleArray = new ParticleSystem.Particle[mParticleSystem.maxParticles];
 

@@ -61,6 +61,8 @@ public class ResourceAgentForSoldier : Resource
         set
         {
             mSoldier.Id = (SLGSanGuo.Data.SoldierId)(System.Convert.ToInt32(value) - 70000);
+            mResourceData.ID = System.Convert.ToInt32(value);
+            mResourceData.Quality = System.Math.Min(System.Math.Max(System.Convert.ToInt32(mSoldier.Id) / 1000, 1), 3);
         }
     }
 

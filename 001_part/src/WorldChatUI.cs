@@ -735,7 +735,7 @@ public class WorldChatUI : BaseUI
             }
         }
 
-        if (mPrivateChatDataList.Count > Constant.MAX_PRIVATE_CHAT_DATA_COUNT)
+        if (mPrivateChatDataList.Count >= Constant.MAX_PRIVATE_CHAT_DATA_COUNT)
         {
             mPrivateChatDataList.RemoveAt(0);
             mProcessedPrivateChatDataList.RemoveAt(0);

@@ -156,9 +156,8 @@ public class ChatTests
 			for (int i = 0; i < 55; i++)
 				PrivateFrom(world, 10002, "Zhang Fei", "m" + i);
 			TestWorld.Until(() => Shown().Last() == "Zhang Fei: m54", "the pushed lines did not come in");
-			// The cap is checked before a line is added, so one more than it stays.
-			Assert.Equal(Constant.MAX_PRIVATE_CHAT_DATA_COUNT + 1, Shown().Length);
-			Assert.Equal("Zhang Fei: m4", Shown()[0]);
+			Assert.Equal(Constant.MAX_PRIVATE_CHAT_DATA_COUNT, Shown().Length);
+			Assert.Equal("Zhang Fei: m5", Shown()[0]);
 		}
 	}
 

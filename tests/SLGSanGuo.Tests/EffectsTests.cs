@@ -68,5 +68,17 @@ public class EffectsTests
 		go.transform.position = Vector3.zero;
 		EngineRunner.Frame();
 		Assert.True(ps.isPlaying);
+
+		// Under no soft-clipped panel nothing is clipped.
+		GameObject loose = new GameObject("Loose");
+		loose.transform.parent = new GameObject("Root").transform;
+		ParticleSystem free = loose.AddComponent<ParticleSystem>();
+		free.simulationSpace = ParticleSystemSimulationSpace.World;
+		particles[0].position = new Vector3(5f, 0f, 0f);
+		free.SetParticles(particles, 1);
+		loose.AddComponent<ParticleToParentSpace>();
+		EngineRunner.Frame();
+		Assert.Equal(1, free.GetParticles(now));
+		Assert.Equal(255, now[0].color.a);
 	}
 }

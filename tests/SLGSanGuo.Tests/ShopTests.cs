@@ -140,6 +140,9 @@ public class ShopTests
 			Assert.True(traders[2].costLabel.color == yellow);
 			Player.YuanBao = 1499;
 			Assert.True(traders[2].costLabel.color == Color.red);
+			traders[2].Reset(null);    // cleared: no longer follows the diamonds
+			Player.YuanBao = 1500;
+			Assert.True(traders[2].costLabel.color == Color.red);
 		}
 	}
 

@@ -177,6 +177,14 @@ public class StartTests
 			EngineRunner.Frame();
 			Assert.Null(loader.Atlas);
 
+			// Cancelled while loading and asked again: called back once.
+			pageCalls = 0;
+			provider.ProvideAtlasForPage(DynamicAtlasEnum.City, page.gameObject, null, () => pageCalls++);
+			provider.CancelProvideAtlasForPage(DynamicAtlasEnum.City, page.gameObject);
+			provider.ProvideAtlasForPage(DynamicAtlasEnum.City, page.gameObject, null, () => pageCalls++);
+			EngineRunner.Frames(3);
+			Assert.Equal(1, pageCalls);
+
 			// Building and Activity stay loaded with no user.
 			foreach (DynamicAtlasEnum kept in new[] { DynamicAtlasEnum.Building, DynamicAtlasEnum.Activity })
 			{
