@@ -128,9 +128,9 @@ namespace SLGSanGuo.DataClass
                     NeedBuildingList.Add(new Pair<int, int>(NeedBuilding3, NeedBuildingLevel3));
                 }
                 // Each unlock column is a comma-separated ID list, e.g. "3,5,8" gives {3, 5, 8}.
-                // An empty column splits into one empty entry, which Convert.ToInt32 rejects with
-                // a FormatException, and a null column fails on Split.
-                var temp1 = UnlockResource.Split(',');
+                // Empty pieces are dropped, so an empty column gives an empty array; a null column
+                // fails on Split.
+                var temp1 = UnlockResource.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockResourceArray = new int[temp1.Length];
                 var index1 = 0;
                 foreach (var v in temp1)
@@ -139,7 +139,7 @@ namespace SLGSanGuo.DataClass
                     ++index1;
                 }
 
-                var temp2 = UnlockSoldier.Split(',');
+                var temp2 = UnlockSoldier.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockSoldierArray = new int[temp2.Length];
                 var index2 = 0;
                 foreach (var v in temp2)
@@ -148,7 +148,7 @@ namespace SLGSanGuo.DataClass
                     ++index2;
                 }
 
-                var temp3 = UnlockBuilding.Split(',');
+                var temp3 = UnlockBuilding.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockBuildingArray = new int[temp3.Length];
                 var index3 = 0;
                 foreach (var v in temp3)

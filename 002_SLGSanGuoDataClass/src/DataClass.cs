@@ -31,6 +31,7 @@ namespace SLGSanGuo.DataClass
 		
 		public void OnAfterDeserialize()
 		{
+			cellData.Clear();
 			foreach (var model in list)
 			{
 				model.Arrange();
@@ -47,7 +48,7 @@ namespace SLGSanGuo.DataClass
 			}
 		}
 		/// <summary>
-		/// Created with the object; OnAfterDeserialize adds to it without clearing it first.
+		/// Created with the object; OnAfterDeserialize clears it before adding the cells.
 		/// </summary>
 		public Dictionary<int,Dictionary<int,FactionMapCellData>> cellData = new Dictionary<int,Dictionary<int,FactionMapCellData>>(20);
 	}

@@ -175,7 +175,7 @@ namespace SLGSanGuo.DataClass
             // on the existing key 0.
             if (SkillList.Count == 0)
             {
-                // For tier 0, index counts column slots, including empty ones, so a gap keeps
+                // In each tier, index counts column slots, including empty ones, so a gap keeps
                 // later skills at their column position. For example, Skill_0_1 = 0 and Skill_0_2
                 // = 7 give SkillList[0] = {7} and LogicSkillList[0] = {1}.
                 int index = 0;
@@ -218,16 +218,19 @@ namespace SLGSanGuo.DataClass
                     SkillList[1].Add(Skill_1_1);
                     LogicSkillList[1].Add(index);
                 }
+                ++index;
                 if (Skill_1_2 != 0)
                 {
                     SkillList[1].Add(Skill_1_2);
                     LogicSkillList[1].Add(index);
                 }
+                ++index;
                 if (Skill_1_3 != 0)
                 {
                     SkillList[1].Add(Skill_1_3);
                     LogicSkillList[1].Add(index);
                 }
+                ++index;
                 if (Skill_1_4 != 0)
                 {
                     SkillList[1].Add(Skill_1_4);
@@ -242,16 +245,19 @@ namespace SLGSanGuo.DataClass
                     SkillList[2].Add(Skill_2_1);
                     LogicSkillList[2].Add(index);
                 }
+                ++index;
                 if (Skill_2_2 != 0)
                 {
                     SkillList[2].Add(Skill_2_2);
                     LogicSkillList[2].Add(index);
                 }
+                ++index;
                 if (Skill_2_3 != 0)
                 {
                     SkillList[2].Add(Skill_2_3);
                     LogicSkillList[2].Add(index);
                 }
+                ++index;
                 if (Skill_2_4 != 0)
                 {
                     SkillList[2].Add(Skill_2_4);

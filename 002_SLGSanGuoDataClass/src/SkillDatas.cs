@@ -39,10 +39,10 @@ namespace SLGSanGuo.DataClass
                 // already in dict when the exception leaves the callback.
                 dict.Add(v.ID, v);
 
-                // Restriction columns are comma-separated IDs, e.g. "1,4" gives {1, 4}. There is
-                // no empty-list guard, so both arrays are rebuilt on every load. An empty column
-                // throws FormatException, and a null one fails on Split.
-                var temp1 = v.SoldierRestriction.Split(',');
+                // Restriction columns are comma-separated IDs, e.g. "1,4" gives {1, 4}. Both arrays
+                // are rebuilt on every load. An empty column gives an empty array (no restriction),
+                // and a null one fails on Split.
+                var temp1 = v.SoldierRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 v.SoldierRestrictionArray = new int[temp1.Length];
                 var index1 = 0;
                 foreach (var vv in temp1)
@@ -51,7 +51,7 @@ namespace SLGSanGuo.DataClass
                     ++index1;
                 }
 
-                var temp2 = v.BuildingRestriction.Split(',');
+                var temp2 = v.BuildingRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 v.BuildingRestrictionArray = new int[temp2.Length];
                 var index2 = 0;
                 foreach (var vv in temp2)

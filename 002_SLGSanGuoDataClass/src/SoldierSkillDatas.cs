@@ -26,7 +26,7 @@ namespace SLGSanGuo.DataClass {
 	            // it in dict but stops the load.
 	            dict.Add(d.ID, d);
 				// 特有兵种
-				strs = d.SoldierRestriction.Split(',');
+				strs = d.SoldierRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				d.SoldierRestrictionArray = new int[strs.Length];
 				index = 0;
 				foreach(string s in strs) {
@@ -34,7 +34,7 @@ namespace SLGSanGuo.DataClass {
 					index++;
 				}
 				// 特有建筑
-				strs = d.BuildingRestriction.Split(',');
+				strs = d.BuildingRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				d.BuildingRestrictionArray = new int[strs.Length];
 				index = 0;
 				foreach(string s in strs) {

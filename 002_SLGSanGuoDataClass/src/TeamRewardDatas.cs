@@ -18,13 +18,13 @@ namespace SLGSanGuo.DataClass {
 	    public void OnBeforeSerialize() {	        
 	    }
 	    public void OnAfterDeserialize() {
-	        list.Sort(SortByMin);
 	        dict = new Dictionary<int, TeamRewardData>(list.Count);
 	        foreach(TeamRewardData d in list) {
 				d.Arrange();
 	            // Keyed by Min, so two bands starting at the same score throw on Add.
 	            dict.Add(d.Min, d);
 	        }
+	        list.Sort(SortByMin);
 	    }
 	    private int SortByMin(TeamRewardData a, TeamRewardData b) {
 	        return a.Min - b.Min;

@@ -151,22 +151,23 @@ public class DataTablesTests : IDisposable
 		var tax = (TaxLevelData)Row(Load("TaxLevelDatas", """{"Level": 2, "WheatCount": "10,20", "GoldCount": "30,40", "DiamondCount": "0,1"}"""), 2);
 		Assert.Equal(new[] { 10, 40, 1 }, new[] { tax.WheatCountRange.min, tax.GoldCountRange.max, tax.DiamondCountRange.max });
 
-		// Comma-separated id lists.
-		Write("CityLevelDatas", """{"Level": 1, "UnlockResource": "1,2", "UnlockSoldier": "1001", "UnlockBuilding": "3,5,8"}""");
+		// Comma-separated id lists; an empty one unlocks or restricts nothing.
+		Write("CityLevelDatas", """{"Level": 1, "UnlockResource": "1,2", "UnlockSoldier": "", "UnlockBuilding": "3,5,8"}""");
 		CityLevelData city = DataManager.GetCityLevelData(1);
 		Assert.Equal(new[] { 1, 2 }, city.UnlockResourceArray);
+		Assert.Empty(city.UnlockSoldierArray);
 		Assert.Equal(new[] { 3, 5, 8 }, city.UnlockBuildingArray);
-		var skill = (SkillData)Row(Load("SkillDatas", """{"ID": 1, "SoldierRestriction": "1,4", "BuildingRestriction": "0"}"""), 1);
+		var skill = (SkillData)Row(Load("SkillDatas", """{"ID": 1, "SoldierRestriction": "1,4", "BuildingRestriction": ""}"""), 1);
 		Assert.Equal(new[] { 1, 4 }, skill.SoldierRestrictionArray);
-		var soldierSkill = (SoldierSkillData)Row(Load("SoldierSkillDatas", """{"ID": 2, "SoldierRestriction": "7", "BuildingRestriction": "2,3"}"""), 2);
+		Assert.Empty(skill.BuildingRestrictionArray);
+		var soldierSkill = (SoldierSkillData)Row(Load("SoldierSkillDatas", """{"ID": 2, "SoldierRestriction": "", "BuildingRestriction": "2,3"}"""), 2);
 		Assert.Equal(new[] { 2, 3 }, soldierSkill.BuildingRestrictionArray);
+		Assert.Empty(soldierSkill.SoldierRestrictionArray);
 		var heroReward = (HeroLevelRewardData)Row(Load("HeroLevelRewardDatas", """{"ID": 1, "Hero": "101,102"}"""), 1);
 		Assert.Equal(new List<int> { 101, 102 }, heroReward.HeroIdList);
-		EngineRunner.Reset();
-		Assert.Throws<FormatException>(() => Load("SkillDatas", """{"ID": 3, "SoldierRestriction": "", "BuildingRestriction": "1"}"""));
 
-		// Score bands "min,max", keyed by Min; the list is sorted by the stored Min before Arrange parses it.
-		var team = (TeamRewardDatas)Load("TeamRewardDatas", """{"Score": "200,299", "Min": 200, "Loot": 2}, {"Score": "100,199", "Min": 100, "Loot": 1}""");
+		// Score bands "min,max", keyed by Min and sorted by the Min that Arrange parses from Score.
+		var team = (TeamRewardDatas)Load("TeamRewardDatas", """{"Score": "200,299", "Loot": 2}, {"Score": "100,199", "Loot": 1}""");
 		Assert.Equal(new[] { 100, 200 }, team.list.ConvertAll(t => t.Min));
 		Assert.Equal(199, team.dict[100].Max);
 		// Attack city rewards sorted by RankFrom, still found by ID.
@@ -179,13 +180,15 @@ public class DataTablesTests : IDisposable
 	[Fact]
 	public void HeroAndSoldierColumnsAreGrouped()
 	{
-		// Tier 0 keeps each skill's column slot; tiers 1 and 2 always exist.
-		Write("HeroDatas", """{"ID": 1, "Skill_0_2": 7, "Skill_0_4": 9, "Skill_1_3": 5}""");
+		// Each tier keeps each skill's column slot; tiers 1 and 2 always exist.
+		Write("HeroDatas", """{"ID": 1, "Skill_0_2": 7, "Skill_0_4": 9, "Skill_1_3": 5}, {"ID": 2, "Skill_2_4": 8}""");
 		HeroData hero = DataManager.GetHeroData(1);
 		Assert.Equal(new List<int> { 7, 9 }, hero.SkillList[0]);
 		Assert.Equal(new List<int> { 1, 3 }, hero.LogicSkillList[0]);
 		Assert.Equal(new List<int> { 5 }, hero.SkillList[1]);
+		Assert.Equal(new List<int> { 2 }, hero.LogicSkillList[1]);
 		Assert.Empty(hero.SkillList[2]);
+		Assert.Equal(new List<int> { 3 }, DataManager.GetHeroData(2).LogicSkillList[2]);
 
 		// Resources drop zeros; the per-star lists keep three entries, skills a leading 0.
 		Write("SoldierDatas", """{"ID": 1001, "Resource2": 5, "Attack": 10, "Attack_1": 20, "Attack_2": 30, "SoldierSkill_2": 4, "Image": "a", "Image_2": "c"}""");
@@ -205,6 +208,9 @@ public class DataTablesTests : IDisposable
 		Assert.Equal("fb_city_301", DataManager.GetFactionMapCellData(2, 0).NameLocKey);
 		Assert.Equal("corner", DataManager.GetFactionMapCellData(0, 0).NameLocKey);
 		Assert.Equal(2, DataManager.GetFactionMapCellDatas().cellData[2].Count);
+		// Deserializing the same asset again, as the editor does, rebuilds the lookup.
+		DataManager.GetFactionMapCellDatas().OnAfterDeserialize();
+		Assert.Equal("fb_city_305", DataManager.GetFactionMapCellData(2, 4).NameLocKey);
 	}
 
 	[Fact]
