@@ -388,6 +388,10 @@ public class FactionBattleMap : MonoBehaviour
     /// </summary>
     public void CancelMapAtlas()
     {
+        if (mapCells == null)
+        {
+            return;
+        }
         int r = mapCells.GetLength(0);
         int c = mapCells.GetLength(1);
         for (int i = 0; i < r; i++)
@@ -418,7 +422,7 @@ public class FactionBattleMap : MonoBehaviour
     void GetRoadFlag(int rowIndex, int columnIndex)
     {
         directionFlag = new int[4];
-        if (rowIndex > 0 && rowIndex < arrayRow && columnIndex > 0 && columnIndex < arrayColumn)
+        if (rowIndex > 0 && rowIndex < arrayRow - 1 && columnIndex > 0 && columnIndex < arrayColumn - 1)
         {
             if (mapCells[rowIndex - 1, columnIndex].passTime != -1 || mapCells[rowIndex - 1, columnIndex].passTime != -1 || mapCells[rowIndex - 1, columnIndex].passTime != -1)
             {
@@ -439,7 +443,7 @@ public class FactionBattleMap : MonoBehaviour
         }
         else if (rowIndex == 0 && columnIndex < arrayColumn)
         {
-            if (mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1)
+            if (columnIndex < arrayColumn - 1 && (mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1))
             {
                 directionFlag[1] = 1;
             }
@@ -447,7 +451,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[2] = 1;
             }
-            if (mapCells[rowIndex, columnIndex - 1].passTime != -1 || mapCells[rowIndex, columnIndex - 1].passTime != -1 || mapCells[rowIndex, columnIndex - 1].passTime != -1)
+            if (columnIndex > 0 && (mapCells[rowIndex, columnIndex - 1].passTime != -1 || mapCells[rowIndex, columnIndex - 1].passTime != -1 || mapCells[rowIndex, columnIndex - 1].passTime != -1))
             {
                 directionFlag[3] = 1;
             }
@@ -463,7 +467,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[1] = 1;
             }
-            if (mapCells[rowIndex + 1, columnIndex].passTime != -1 || mapCells[rowIndex + 1, columnIndex].passTime != -1 || mapCells[rowIndex + 1, columnIndex].passTime != -1)
+            if (rowIndex < arrayRow - 1 && (mapCells[rowIndex + 1, columnIndex].passTime != -1 || mapCells[rowIndex + 1, columnIndex].passTime != -1 || mapCells[rowIndex + 1, columnIndex].passTime != -1))
             {
                 directionFlag[2] = 1;
             }
@@ -475,7 +479,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[0] = 1;
             }
-            if (mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1)
+            if (columnIndex < arrayColumn - 1 && (mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1 || mapCells[rowIndex, columnIndex + 1].passTime != -1))
             {
                 directionFlag[1] = 1;
             }
@@ -579,7 +583,7 @@ public class FactionBattleMap : MonoBehaviour
         {
             int a = row + next[j, 0];
             int b = col + next[j, 1];
-            if (a > 0 && a < arrayRow && b > 0 && b < arrayColumn)
+            if (a >= 0 && a < arrayRow && b >= 0 && b < arrayColumn)
             {
                 if (mapCells[a, b].TerrainId == FactionTerrainID.Road)
                 {
@@ -667,7 +671,7 @@ public class FactionBattleMap : MonoBehaviour
         }
         else if (rowIndex == 0 && columnIndex < arrayColumn)
         {
-            if (mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.Lake)
+            if (columnIndex < arrayColumn - 1 && (mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.Lake))
             {
                 directionFlag[1] = 1;
             }
@@ -675,7 +679,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[2] = 1;
             }
-            if (mapCells[rowIndex, columnIndex - 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex - 1].TerrainId == FactionTerrainID.Lake)
+            if (columnIndex > 0 && (mapCells[rowIndex, columnIndex - 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex - 1].TerrainId == FactionTerrainID.Lake))
             {
                 directionFlag[3] = 1;
             }
@@ -691,7 +695,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[1] = 1;
             }
-            if (mapCells[rowIndex + 1, columnIndex].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex + 1, columnIndex].TerrainId == FactionTerrainID.Lake)
+            if (rowIndex < arrayRow - 1 && (mapCells[rowIndex + 1, columnIndex].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex + 1, columnIndex].TerrainId == FactionTerrainID.Lake))
             {
                 directionFlag[2] = 1;
             }
@@ -703,7 +707,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 directionFlag[0] = 1;
             }
-            if (mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.Lake)
+            if (columnIndex < arrayColumn - 1 && (mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.FerryCrossing || mapCells[rowIndex, columnIndex + 1].TerrainId == FactionTerrainID.Lake))
             {
                 directionFlag[1] = 1;
             }
@@ -1165,6 +1169,7 @@ public class FactionBattleMap : MonoBehaviour
                 }
                 else if (mapCells[row, column].passTime != -1)
                 {
+                    mapCells[row, column].hasJudged = true;
                     if (fromDir == 0)
                     {
                         GetCity(row - 1, column, 0, false);//上
@@ -1199,6 +1204,10 @@ public class FactionBattleMap : MonoBehaviour
         }
         else
         {
+            foreach (FactionBattleMapCell cell in mapCells)
+            {
+                cell.hasJudged = false;
+            }
             GetCity(row - 1, column, 0, false);//上
             GetCity(row + 1, column, 2, false);//下
             GetCity(row, column - 1, 3, false);//左
@@ -1242,7 +1251,7 @@ public class FactionBattleMap : MonoBehaviour
         {
             int a = originRow + next[i, 0];
             int b = originColumn + next[i, 1];
-            if (mapCells[a, b].passTime != -1 && mark[a, b] == 0)
+            if (a >= 0 && a < arrayRow && b >= 0 && b < arrayColumn && mapCells[a, b].passTime != -1 && mark[a, b] == 0)
             {
                 mark[a, b] = 1;
                 GetRoute(a, b, targetRow, targetColumn, step + 1);

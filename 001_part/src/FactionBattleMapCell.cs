@@ -318,8 +318,8 @@ public class FactionBattleMapCell : MonoBehaviour
 		
 		if (TerrainId == FactionTerrainID.Road)
 		{
-			terrainImage.width = 65;
-			terrainImage.height = 65;
+			landImage.width = 65;
+			landImage.height = 65;
 		}
 		else if (TerrainId == FactionTerrainID.SmallCity || TerrainId == FactionTerrainID.MiddleCity ||
 			TerrainId == FactionTerrainID.BigCity || TerrainId == FactionTerrainID.ReliveCity ||

@@ -82,6 +82,36 @@ public class FactionMapTests
 			Assert.False(Cell(3, 4).tipArrow.gameObject.activeSelf);
 			Assert.False(Cell(3, 4).transform.Find("swordVFX").gameObject.activeSelf);
 		}
+		// roads, then lakes, down both side edges: each corner joins only its neighbour inside the map
+		foreach (string terrain in new[] { "Road", "River" })
+		{
+			using (TestWorld world = TestWorld.Boot())
+			{
+				int[,] grid = DataManager.GetFactionMapDatas(1).rowColumn;
+				foreach (int row in new[] { 0, 1, 6, 7 })
+				{
+					grid[row, 0] = grid[row, 7] = terrain == "Road" ? 1007 : 1009;
+				}
+				Enter();
+				foreach (FactionBattleMapCell corner in new[] { Cell(0, 0), Cell(0, 7), Cell(7, 0), Cell(7, 7) })
+				{
+					Assert.Equal("vertical_straight_" + terrain, corner.terrainImage.spriteName);
+				}
+			}
+		}
+	}
+
+	[Fact]
+	public void Close_BeforeTheAtlasAndMapArrive_GoesBackToTheMainScreen()
+	{
+		using (TestWorld world = TestWorld.Boot())
+		{
+			EngineRunner.Call("FactionBattleUI", "Enter", "true");
+			TestWorld.Until(() => UI.IsVisible, "the screen did not open");
+			EngineRunner.Call("FactionBattleUI", "PageChapterButtonCloseOnClick");
+			Assert.False(UI.IsVisible);
+			Assert.True(UISystem.Instance.mainUI.IsVisible);
+		}
 	}
 
 	[Fact]
@@ -117,6 +147,7 @@ public class FactionMapTests
 		using (TestWorld world = TestWorld.Boot())
 		{
 			Seed(world, FactionBattlePhase.Operate);
+			DataManager.GetFactionMapDatas(1).rowColumn[2, 2] = 1007;   // closes the road loop 1,2-1,3-2,3-2,2, no city on it
 			Enter();
 			Summary();
 			Assert.True(Cell(3, 4).tipArrow.gameObject.activeSelf);
@@ -127,6 +158,8 @@ public class FactionMapTests
 			Assert.False(Cell(1, 4).tipArrow.gameObject.activeSelf);   // my own site, reached again round 1,3-2,3-2,4
 			Assert.False(Cell(6, 4).tipArrow.gameObject.activeSelf);   // behind Chibi
 			Assert.False(Cell(1, 1).tipArrow.gameObject.activeSelf);   // a relive city is passed, not a target
+			Summary();   // a second search passes the same roads again
+			Assert.True(Cell(4, 1).tipArrow.gameObject.activeSelf);
 		}
 	}
 
@@ -135,6 +168,7 @@ public class FactionMapTests
 	{
 		using (TestWorld world = TestWorld.Boot())
 		{
+			DataManager.GetFactionMapDatas(1).rowColumn[0, 1] = 1007;   // a road from the relive city 1,1 up to the top edge
 			Enter();
 			// from Chibi the search meets Wulin first round 2,3-1,3 (4 steps), then straight up (2 steps)
 			Map.ResetList();
