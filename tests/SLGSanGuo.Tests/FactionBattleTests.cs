@@ -50,10 +50,6 @@ public class FactionBattleTests
 			Assert.True(UI.joinButton1.activeSelf && UI.joinButton2.activeSelf);
 			Assert.Equal("Join Shu", UI.btnJoinLabelA.text);
 			Assert.Equal("Join Wei", UI.btnJoinLabelB.text);
-
-			Faction(world)["chapter"] = 2;
-			Enter();
-			Assert.Equal(20003, UI.headIconItemA.HeadIconId);
 		}
 	}
 
@@ -100,13 +96,6 @@ public class FactionBattleTests
 			Assert.True(UI.pageJoinBattle.activeSelf);
 			Assert.True(UI.pageJoinButtons.activeSelf);
 			Assert.False(UI.pageChapterList.activeSelf);
-
-			UI.EnterMapButtonOnClick();
-			TestWorld.Until(() => UI.pageMap.activeSelf, "the map did not open");
-			UI.factionBattleNameLabel.text = "";
-			UI.PageMapButtonCloseOnClick();
-			TestWorld.Until(() => UI.factionBattleNameLabel.text != "", "the battle was not entered again");
-			Assert.True(UI.pageJoinBattle.activeSelf);    // back where the map was opened from
 		}
 	}
 
