@@ -130,28 +130,28 @@ namespace SLGSanGuo.DataClass
                 // Each unlock column is a comma-separated ID list, e.g. "3,5,8" gives {3, 5, 8}.
                 // Empty pieces are dropped, so an empty column gives an empty array; a null column
                 // fails on Split.
-                var temp1 = UnlockResource.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                UnlockResourceArray = new int[temp1.Length];
+                var resourceIds = UnlockResource.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                UnlockResourceArray = new int[resourceIds.Length];
                 var index1 = 0;
-                foreach (var v in temp1)
+                foreach (var v in resourceIds)
                 {
                     UnlockResourceArray[index1] = Convert.ToInt32(v);
                     ++index1;
                 }
 
-                var temp2 = UnlockSoldier.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                UnlockSoldierArray = new int[temp2.Length];
+                var soldierIds = UnlockSoldier.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                UnlockSoldierArray = new int[soldierIds.Length];
                 var index2 = 0;
-                foreach (var v in temp2)
+                foreach (var v in soldierIds)
                 {
                     UnlockSoldierArray[index2] = Convert.ToInt32(v);
                     ++index2;
                 }
 
-                var temp3 = UnlockBuilding.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                UnlockBuildingArray = new int[temp3.Length];
+                var buildingIds = UnlockBuilding.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                UnlockBuildingArray = new int[buildingIds.Length];
                 var index3 = 0;
-                foreach (var v in temp3)
+                foreach (var v in buildingIds)
                 {
                     UnlockBuildingArray[index3] = Convert.ToInt32(v);
                     ++index3;

@@ -42,19 +42,19 @@ namespace SLGSanGuo.DataClass
                 // Restriction columns are comma-separated IDs, e.g. "1,4" gives {1, 4}. Both arrays
                 // are rebuilt on every load. An empty column gives an empty array (no restriction),
                 // and a null one fails on Split.
-                var temp1 = v.SoldierRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                v.SoldierRestrictionArray = new int[temp1.Length];
+                var soldierIds = v.SoldierRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                v.SoldierRestrictionArray = new int[soldierIds.Length];
                 var index1 = 0;
-                foreach (var vv in temp1)
+                foreach (var vv in soldierIds)
                 {
                     v.SoldierRestrictionArray[index1] = Convert.ToInt32(vv);
                     ++index1;
                 }
 
-                var temp2 = v.BuildingRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                v.BuildingRestrictionArray = new int[temp2.Length];
+                var buildingIds = v.BuildingRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                v.BuildingRestrictionArray = new int[buildingIds.Length];
                 var index2 = 0;
-                foreach (var vv in temp2)
+                foreach (var vv in buildingIds)
                 {
                     v.BuildingRestrictionArray[index2] = Convert.ToInt32(vv);
                     ++index2;
