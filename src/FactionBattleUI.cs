@@ -216,7 +216,7 @@ public class FactionBattleUI : BaseUI
 		ShowMyInfo(false);
 		Event_QuitQueue+=HandleThisQuitQueue;
 	}
-	void HandleThisQuitQueue (BaseUI cityUI)
+	void HandleThisQuitQueue (BaseUI page)
 	{
 		ShowPage(FactionBattlePages.chapterPage);
 	}
@@ -227,7 +227,7 @@ public class FactionBattleUI : BaseUI
 		this.rankPageBar.SetActive(false);
 		if(pages == FactionBattlePages.chapterPage) {
 			RemoveAllChapterItems();
-			RefreshChpaterItemList();
+			RefreshChapterItemList();
 		}
 		this.pageMap.SetActive(pages == FactionBattlePages.fightPage);
 		this.pageMapButtons.SetActive(pages == FactionBattlePages.fightPage);
@@ -235,7 +235,7 @@ public class FactionBattleUI : BaseUI
 		this.pageJoinButtons.SetActive(pages == FactionBattlePages.joinPage);
 	}
 
-	public void RefreshChpaterItemList()
+	public void RefreshChapterItemList()
 	{
 		FactionBattleDatas bData = DataManager.GetFactionBattleDatas();
 		foreach(FactionBattleData f in bData.list) {
@@ -434,9 +434,9 @@ public class FactionBattleUI : BaseUI
 		return TimeSpan.FromMilliseconds(currentPhaseEndTime - GameSystem.GetCurrentServerTimeLong());
 	}
 
-	public void BuyBuffConfirm(bool speedUp)
+	public void BuyBuffConfirm(bool confirmed)
 	{
-		if(speedUp) {
+		if(confirmed) {
 			SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_soldier_confirm);
 			if(buyBuffDlg.useCount > 0) {
 				NetworkManager.FactionBuyBuff(buyBuffDlg.useCount, FactionBuyBuffFinish);

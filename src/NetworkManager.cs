@@ -141,7 +141,7 @@ public class NetworkManager
 			string type = push["type"].ToString();
 			if (type == "worldChat")
 			{
-				chat.MarkAsNeedUpdateWroldChatData();
+				chat.MarkAsNeedUpdateWorldChatData();
 			}
 			else if (type == "privateChat" && push.ContainsKey("data"))
 			{

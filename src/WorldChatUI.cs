@@ -67,7 +67,7 @@ public class WorldChatUI : BaseUI
     private bool mIsShow;
     private int mPrivateChatTargetId = 0;
     private int mPrivateChatTargetHeadIcon = 0;
-    private int mPrivateChatTargerServerId = 0;
+    private int mPrivateChatTargetServerId = 0;
     private int mPrivateChatTargetVip = 0;
 	private string mPrivateChatTargetName = string.Empty;
     private bool mIsFirstGetChatDatas = true;
@@ -263,17 +263,17 @@ public class WorldChatUI : BaseUI
         return target;
     }
 
-    public void MarkAsNeedUpdateWroldChatData()
+    public void MarkAsNeedUpdateWorldChatData()
     {
         mNeedUpdateWorldChatData = true;
         mNeverReceiveWorldChatData = false;
-        UISystem.Instance.cityUI.ShowWorldChatRedDot(true && !(pageGameObject.activeInHierarchy));
+        UISystem.Instance.cityUI.ShowWorldChatRedDot(!pageGameObject.activeInHierarchy);
     }
 
     public void MarkAsNeedUpdatePrivateChatData()
     {
         mNeedUpdatePrivateChat = true;
-        UISystem.Instance.cityUI.ShowWorldChatRedDot(true && !(pageGameObject.activeInHierarchy));
+        UISystem.Instance.cityUI.ShowWorldChatRedDot(!pageGameObject.activeInHierarchy);
         ShowPrivateChatRedPoint(!privateChatButton.Press);
     }
 
@@ -305,7 +305,7 @@ public class WorldChatUI : BaseUI
         chatTable.transform.parent = helperPanel.transform;
         helperPanel.Refresh();
         chatScrollView.panel.Refresh();
-        tp.Prop("localPosition", Vector3.zero).Ease(EaseType.EaseOutSine).OnComplete(OnPageShowAniamtionFinish);
+        tp.Prop("localPosition", Vector3.zero).Ease(EaseType.EaseOutSine).OnComplete(OnPageShowAnimationFinish);
         mPageTweener = HOTween.To(pageGameObject.transform, 0.4f, tp);
     }
 
@@ -335,7 +335,7 @@ public class WorldChatUI : BaseUI
         base.SetPageVisible(mCachedVisible, mCachedPopStackCount, mCachedChangeVisibleCount);
     }
 
-    void OnPageShowAniamtionFinish()
+    void OnPageShowAnimationFinish()
     {
         chatTable.transform.parent = chatScrollView.transform;
         chatScrollView.panel.Refresh();
@@ -370,7 +370,7 @@ public class WorldChatUI : BaseUI
         }
         pageGameObject.transform.localPosition = new Vector3(0, 0, 0);
         base.SetPageVisible(true, 0, 0);
-        OnPageShowAniamtionFinish();
+        OnPageShowAnimationFinish();
     }
 
 	// popStackCount == 0 代表这个界面单独存在,没有与其它界面相关联
@@ -461,7 +461,7 @@ public class WorldChatUI : BaseUI
         }
 
         NetworkManager.SendPrivateChatData(Player.UID, privateChatInput.value, Player.HeadIconId, Player.PlayerName, Player.Vip,
-            mPrivateChatTargetId, mPrivateChatTargetHeadIcon, mPrivateChatTargetName, mPrivateChatTargetVip, mPrivateChatTargerServerId, 
+            mPrivateChatTargetId, mPrivateChatTargetHeadIcon, mPrivateChatTargetName, mPrivateChatTargetVip, mPrivateChatTargetServerId, 
             SendPrivateChatDataCallback);
         mNeedTurnToBottom = true;
     }
@@ -573,8 +573,8 @@ public class WorldChatUI : BaseUI
         {
             mProcessedWorldChatDataList.Clear();
 
-            JsonArray tmpDatas = data["data"] as JsonArray;
-            int addedItemCount = tmpDatas.Count;
+            JsonArray chatDatas = data["data"] as JsonArray;
+            int addedItemCount = chatDatas.Count;
             int willBeCount = addedItemCount + mWorldChatDataList.Count;
             if (willBeCount > Constant.MAX_WORLD_CHAT_DATA_COUNT) // 如果超过储存的聊天记录上限需要移除一部分
             {
@@ -586,20 +586,20 @@ public class WorldChatUI : BaseUI
                 mWorldChatDataList.RemoveRange(0, removeCount);
             }
             
-            for (int i = 0; i < tmpDatas.Count; ++i)
+            for (int i = 0; i < chatDatas.Count; ++i)
             {
                 CommonChatData newData = new CommonChatData();
-                newData.uid = Convert.ToInt32((tmpDatas[i] as JsonObject)["uid"]);
-                newData.playerName = Convert.ToString((tmpDatas[i] as JsonObject)["nick"]);
-                newData.words = Convert.ToString((tmpDatas[i] as JsonObject)["words"]);
-                newData.time = Convert.ToInt64((tmpDatas[i] as JsonObject)["time"]);
-                if ((tmpDatas[i] as JsonObject).ContainsKey("headIcon"))
+                newData.uid = Convert.ToInt32((chatDatas[i] as JsonObject)["uid"]);
+                newData.playerName = Convert.ToString((chatDatas[i] as JsonObject)["nick"]);
+                newData.words = Convert.ToString((chatDatas[i] as JsonObject)["words"]);
+                newData.time = Convert.ToInt64((chatDatas[i] as JsonObject)["time"]);
+                if ((chatDatas[i] as JsonObject).ContainsKey("headIcon"))
                 {
-                    newData.headIconId = Convert.ToInt32((tmpDatas[i] as JsonObject)["headIcon"]);
+                    newData.headIconId = Convert.ToInt32((chatDatas[i] as JsonObject)["headIcon"]);
                 }
-                if ((tmpDatas[i] as JsonObject).ContainsKey("vip"))
+                if ((chatDatas[i] as JsonObject).ContainsKey("vip"))
                 {
-                    newData.vip = Convert.ToInt32((tmpDatas[i] as JsonObject)["vip"]);
+                    newData.vip = Convert.ToInt32((chatDatas[i] as JsonObject)["vip"]);
                 }
                 
                 newData.chatType = ChatType.world;
@@ -668,9 +668,8 @@ public class WorldChatUI : BaseUI
     {
         Debug.Log(string.Format("ReceivePrivateChatData --------------- data {0} ,", data));
 
-        JsonObject jsonObj = data;
-        JsonObject senderData = jsonObj["send"] as JsonObject;
-        JsonObject recvData = jsonObj["recv"] as JsonObject;
+        JsonObject senderData = data["send"] as JsonObject;
+        JsonObject recvData = data["recv"] as JsonObject;
 
         bool needMarkThisNewPrivateChatMessage = false;
 
@@ -785,11 +784,11 @@ public class WorldChatUI : BaseUI
 
         if (code == NetworkManager.CODE_OK)
         {
-            JsonArray tmpDatas = data["data"] as JsonArray;
+            JsonArray chatDatas = data["data"] as JsonArray;
 
             bool needMarkThisNewPrivateChatMessage = false;
 
-            int addedItemCount = tmpDatas.Count;
+            int addedItemCount = chatDatas.Count;
             int willBeCount = addedItemCount + mPrivateChatDataList.Count;
             int removeCount = willBeCount - Constant.MAX_PRIVATE_CHAT_DATA_COUNT;
             if (removeCount > 0)
@@ -803,7 +802,7 @@ public class WorldChatUI : BaseUI
 
             int addedCount = 0;
 
-            foreach (JsonObject jsonObj in tmpDatas)
+            foreach (JsonObject jsonObj in chatDatas)
             {
                 JsonObject senderData = jsonObj["send"] as JsonObject;
                 JsonObject recvData = jsonObj["recv"] as JsonObject;
@@ -913,8 +912,8 @@ public class WorldChatUI : BaseUI
         noticeLabel.text = string.Empty;
         foreach(JsonObject data in noticeData)
         {
-            noticeLabel.text = string.Format("{0}{1}\n", noticeLabel.text, ((object)data["title"]).ToString());
-            noticeLabel.text = string.Format("{0}{1}\n\n", noticeLabel.text, ((object)data["content"]).ToString());
+            noticeLabel.text = string.Format("{0}{1}\n", noticeLabel.text, data["title"].ToString());
+            noticeLabel.text = string.Format("{0}{1}\n\n", noticeLabel.text, data["content"].ToString());
         }
     }
 
@@ -978,7 +977,7 @@ public class WorldChatUI : BaseUI
         mPrivateChatTargetName = playerName;
         mPrivateChatTargetHeadIcon = headIcon;
         mPrivateChatTargetVip = vip;
-        mPrivateChatTargerServerId = serverId;
+        mPrivateChatTargetServerId = serverId;
 
         UpdatePrivateChatTarget();
     }
