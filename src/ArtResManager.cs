@@ -7,7 +7,7 @@ using GOLib.Tool;
 /// </summary>
 public class ArtResManager
 {
-	public delegate void LoadBandleFinishedHandler(string error, string text, AssetBundle recieveBundle);
+	public delegate void LoadBundleFinishedHandler(string error, string text, AssetBundle recieveBundle);
 
 	public const string Login_Res_Path = "Atlas/Login";
 	public const string Activity_Res_Path = "Atlas/Activity";
@@ -20,12 +20,12 @@ public class ArtResManager
 	public const string Faction_Res_Path = "Atlas/Faction";
 
 	/// <summary>Loads the bundle at the path and calls back a frame later: (null, path, bundle), or an error and a null bundle.</summary>
-	public static void LoadAtlasRes(string path, LoadBandleFinishedHandler handler)
+	public static void LoadAtlasRes(string path, LoadBundleFinishedHandler handler)
 	{
 		CoroutineTool.DoCoroutine(LoadBundle(path, handler));
 	}
 
-	static IEnumerator LoadBundle(string path, LoadBandleFinishedHandler handler)
+	static IEnumerator LoadBundle(string path, LoadBundleFinishedHandler handler)
 	{
 		yield return null;
 		AssetBundle bundle = AssetBundle.CreateFromFile(path);

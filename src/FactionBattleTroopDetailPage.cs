@@ -87,12 +87,12 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
 
         List<Soldier> orginalOrderSoldierList = new List<Soldier>();
         List<int> orginalOrderSoldierPosList = new List<int>();
-        orginalOrderSoldierList = GameSystem.ConstructSolderList(troopDatas, (int)SoldierState.AttackCity);
-        orginalOrderSoldierPosList = GameSystem.ConstructSolderPosList(troopDatas);
+        orginalOrderSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
+        orginalOrderSoldierPosList = GameSystem.ConstructSoldierPosList(troopDatas);
 
         if (FactionBattleUI.CurrentPhase != FactionBattlePhase.Join)
         {
-            List<Soldier> tmpSoldierList = GameSystem.ConstructSolderList(troopDatas, (int)SoldierState.AttackCity);
+            List<Soldier> tmpSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
 
             fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(tmpSoldierList, (int)SoldierState.AttackCity).ToString();
         }

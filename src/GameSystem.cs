@@ -228,7 +228,7 @@ public class GameSystem
 	/// Soldiers of a troop the server sent ([{"sid","num","pos","heros":[{"id","level"}]}]), each a
 	/// temp soldier holding its count and heroes in the storage of the SoldierState given.
 	/// </summary>
-	public static List<Soldier> ConstructSolderList(JsonArray troopDatas, int state)
+	public static List<Soldier> ConstructSoldierList(JsonArray troopDatas, int state)
 	{
 		List<Soldier> soldiers = new List<Soldier>();
 		foreach (JsonObject troopData in troopDatas)
@@ -250,7 +250,7 @@ public class GameSystem
 	/// <summary>
 	/// The places in the line of a troop's soldiers, in the troop's order.
 	/// </summary>
-	public static List<int> ConstructSolderPosList(JsonArray troopDatas)
+	public static List<int> ConstructSoldierPosList(JsonArray troopDatas)
 	{
 		List<int> positions = new List<int>();
 		foreach (JsonObject troopData in troopDatas)

@@ -75,11 +75,11 @@ public class ParticleToParentSpace: MonoBehaviour
     {
         if(enableOptimize)
         {
-            Vector3 temp = Camera.main.WorldToScreenPoint(transform.position);
-            if ((Convert.ToInt32(temp.x) < -contentWidth
-                    || Convert.ToInt32(temp.x) > screenWidth + contentWidth
-                    || Convert.ToInt32(temp.y) < -contentHeight
-                    || Convert.ToInt32(temp.y) > screenHeight + contentHeight))
+            Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
+            if ((Convert.ToInt32(screenPosition.x) < -contentWidth
+                    || Convert.ToInt32(screenPosition.x) > screenWidth + contentWidth
+                    || Convert.ToInt32(screenPosition.y) < -contentHeight
+                    || Convert.ToInt32(screenPosition.y) > screenHeight + contentHeight))
             {
                 if(mParticleSystem.isPlaying)
                 {
@@ -101,8 +101,7 @@ public class ParticleToParentSpace: MonoBehaviour
         deltaWorldPosition = mParentTransform.position - lastWorldPosition;
         lastWorldPosition = mParentTransform.position;
 
-        int particleCount = 0;
-        particleCount = mParticleSystem.GetParticles(mParticleArray);
+        int particleCount = mParticleSystem.GetParticles(mParticleArray);
         for(int i=0; i<particleCount;i++)
         {
             if(enableConvert)
@@ -112,16 +111,16 @@ public class ParticleToParentSpace: MonoBehaviour
 
             if(isNeedToClip)
             {
-                Vector3 temp = mParticleArray[i].position;
+                Vector3 particlePosition = mParticleArray[i].position;
                 if(mParticleSystem.simulationSpace == ParticleSystemSimulationSpace.Local)
                 {
-                    temp = transform.TransformPoint(mParticleArray[i].position);
+                    particlePosition = transform.TransformPoint(mParticleArray[i].position);
                 }
 
-                if(temp.x < clipX1
-                        || temp.x > clipX2
-                        || temp.y < clipY1
-                        || temp.y > clipY2)
+                if(particlePosition.x < clipX1
+                        || particlePosition.x > clipX2
+                        || particlePosition.y < clipY1
+                        || particlePosition.y > clipY2)
                 {
                     mParticleArray[i].color = new Color(0,0,0,0);
                 }

@@ -15,7 +15,7 @@ public class PlayerInfoContent : MonoBehaviour
     public void Init()
     {
         GameSystem.Instance.Event_TotalOwnedBuildingLevelChanged += UpdateBuildingInfo;
-        GameSystem.Instance.Event_OwnedHeroCountChanged += UpdateHeroInfoInfo;
+        GameSystem.Instance.Event_OwnedHeroCountChanged += UpdateHeroInfo;
         City.Instance.Event_SubCityCountChanged += UpdateVassalInfo;
         City.Instance.Event_LevelChanged += UpdateVassalInfo;
         Player.Instance.Event_VipLevelChanged += UpdateVassalInfo;
@@ -27,7 +27,7 @@ public class PlayerInfoContent : MonoBehaviour
         Player.Instance.Event_VipLevelChanged += UpdateVipInfo;
 
         UpdateBuildingInfo();
-        UpdateHeroInfoInfo();
+        UpdateHeroInfo();
         UpdateVassalInfo();
         UpdatePopulationInfo();
         UpdateApInfo();
@@ -41,7 +41,7 @@ public class PlayerInfoContent : MonoBehaviour
         buildingInfoLabel.text = GameSystem.TotalOwnedBuildingLevel.ToString();
     }
 
-    public void UpdateHeroInfoInfo()
+    public void UpdateHeroInfo()
     {
         heroInfoLabel.text = string.Format("{0}/{1}",GameSystem.CurrentOwnedHeroCount.ToString(),GameSystem.TotalAvailableHeroCount.ToString());
     }

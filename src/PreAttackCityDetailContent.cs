@@ -124,11 +124,11 @@ public class PreAttackCityDetailContent : MonoBehaviour
             UISystem.Instance.preBattleUI.FightCallback(jsonBattleInfo);
             UISystem.Instance.battleUI.SetPageVisible(true);
 
-            int archiveTroopId = Convert.ToInt32(data["wintroopid"]);
-            List<Soldier> archiveSoldierList = GameSystem.ConstructSolderList(data["wintroop"] as JsonArray, 2);
-            int archiveTroopForce = GameSystem.CalculateArmyFightingForce(archiveSoldierList, 2);
+            int winnerTroopId = Convert.ToInt32(data["wintroopid"]);
+            List<Soldier> winnerSoldierList = GameSystem.ConstructSoldierList(data["wintroop"] as JsonArray, (int)SoldierState.AttackCity);
+            int winnerTroopForce = GameSystem.CalculateArmyFightingForce(winnerSoldierList, (int)SoldierState.AttackCity);
 
-            NetworkManager.UpdatePreFightWinnerForce(archiveTroopId, archiveTroopForce, UpdatePreFightWinnerForceCallback);
+            NetworkManager.UpdatePreFightWinnerForce(winnerTroopId, winnerTroopForce, UpdatePreFightWinnerForceCallback);
 
         }
         else
@@ -180,8 +180,7 @@ public class PreAttackCityDetailContent : MonoBehaviour
         }
         else
         {
-            GameObject temp = NGUITools.AddChild(grid.gameObject, attackCityArmyItemPrefab);
-            AttackCityArmyItem attackCityArmyItem = temp.GetComponent<AttackCityArmyItem>();
+            AttackCityArmyItem attackCityArmyItem = NGUITools.AddChild(grid.gameObject, attackCityArmyItemPrefab).GetComponent<AttackCityArmyItem>();
             mUsedItemList.Add(attackCityArmyItem);
             attackCityArmyItem.Event_HeadIconOnClick = UISystem.Instance.attackCityUI.ACArmyItemHeadIconOnClick;
         }

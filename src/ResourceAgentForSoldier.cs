@@ -22,8 +22,7 @@ public class ResourceAgentForSoldier : Resource
         mResourceData.ID = System.Convert.ToInt32(mSoldier.Id) + 70000; 
         mResourceData.Image = mSoldier.SpriteNameText;
 
-        int qua = 1;
-        qua = System.Convert.ToInt32(mSoldier.Id) / 1000;
+        int qua = System.Convert.ToInt32(mSoldier.Id) / 1000;
         if (qua > 3)
         {
             qua = 3;
@@ -35,7 +34,7 @@ public class ResourceAgentForSoldier : Resource
         
         mResourceData.Quality = qua;
         mResourceData.ResourceRank = 0;
-        mResourceData.ResourceType = 102;
+        mResourceData.ResourceType = (int)ResourceType.Soldier;
         mResourceData.StoreHouseIndex = 0;
     }
 

@@ -180,8 +180,7 @@ public class SceneManager : MonoBehaviour
                     while (gb.transform.childCount > 0)
                     {
 
-                        Transform childTransform = gb.transform.GetChild(0);
-                        childTransform.parent = this.uiSystem.transform;
+                        gb.transform.GetChild(0).parent = this.uiSystem.transform;
                     }
 
                     GameObject.DestroyImmediate(NGUITools.GetRoot(gb));
@@ -231,7 +230,7 @@ public class SceneManager : MonoBehaviour
 
     public void LoadLoadingAtlas()
     {
-        ArtResManager.LoadAtlasRes(ArtResManager.Login_Res_Path, new ArtResManager.LoadBandleFinishedHandler(BundleRequestFinished));
+        ArtResManager.LoadAtlasRes(ArtResManager.Login_Res_Path, new ArtResManager.LoadBundleFinishedHandler(BundleRequestFinished));
     }
 
     //load atlas end
@@ -251,10 +250,10 @@ public class SceneManager : MonoBehaviour
 
     public static void HideLoading()
     {
-        TweenAlpha yellowFade = TweenAlpha.Begin(Instance.loading.gameObject, 0.6f, 0);
-        yellowFade.enabled = true;
-        yellowFade.PlayForward();
-        EventDelegate.Add(yellowFade.onFinished, () =>
+        TweenAlpha loadingFade = TweenAlpha.Begin(Instance.loading.gameObject, 0.6f, 0);
+        loadingFade.enabled = true;
+        loadingFade.PlayForward();
+        EventDelegate.Add(loadingFade.onFinished, () =>
         {
             Instance.loading.gameObject.SetActive(false);
         }, true);

@@ -1,6 +1,6 @@
 /// <summary>
 /// Where soldiers are counted: at home, in the invading army or prepared for an attack on a city.
-/// GameSystem.ConstructSolderList and CalculateArmyFightingForce take it as an int.
+/// GameSystem.ConstructSoldierList and CalculateArmyFightingForce take it as an int.
 /// </summary>
 public enum SoldierState
 {
