@@ -44,7 +44,7 @@ public class FactionBattleMap : MonoBehaviour
     private int faction2CityCount = 0;
     private int[,] mark;
 
-    private bool isDisplaySoildier = false;
+    private bool isDisplaySoldier = false;
 
 
     /// <summary>
@@ -110,7 +110,7 @@ public class FactionBattleMap : MonoBehaviour
             if (mapCells == null)
             {
                 cityList = new ArrayList();
-                int[,] array = DataManager.GetFactionMapDatas(FactionBattleUI.CurrentChapterID).rowColumn;
+                int[,] terrainIds = DataManager.GetFactionMapDatas(FactionBattleUI.CurrentChapterID).rowColumn;
                 FactionTerrainDatas terrainData = DataManager.GetFactionTerrainDatas();
                 arrayRow = FactionBattleUI.instance.CurrentFBData.MapHeight;
                 arrayColumn = FactionBattleUI.instance.CurrentFBData.MapWidth;
@@ -123,13 +123,13 @@ public class FactionBattleMap : MonoBehaviour
                 {
                     for (int j = 0; j < arrayColumn; j++)
                     {
-                        GameObject obj = NGUITools.AddChild(mapGrid.gameObject, fbMapCellPrefab);
-                        obj.name = string.Format("{0:00}{1:00}MapCell", i, j);
-                        mapCells[i, j] = obj.GetComponent<FactionBattleMapCell>();
-                        mapCells[i, j].TerrainId = (FactionTerrainID)array[i, j];
+                        GameObject cellObj = NGUITools.AddChild(mapGrid.gameObject, fbMapCellPrefab);
+                        cellObj.name = string.Format("{0:00}{1:00}MapCell", i, j);
+                        mapCells[i, j] = cellObj.GetComponent<FactionBattleMapCell>();
+                        mapCells[i, j].TerrainId = (FactionTerrainID)terrainIds[i, j];
                         mapCells[i, j].landImage.atlas = factionAtlas;
                         mapCells[i, j].terrainImage.atlas = factionAtlas;
-                        int value = array[i, j];
+                        int value = terrainIds[i, j];
                         if (value == TERRAINID)
                         {
                             mapCells[i, j].terrainImage.spriteName = terrainData.dict[1006].Image;
@@ -137,9 +137,9 @@ public class FactionBattleMap : MonoBehaviour
                         }
                         else
                         {
-                            mapCells[i, j].terrainImage.spriteName = terrainData.dict[array[i, j]].Image;
+                            mapCells[i, j].terrainImage.spriteName = terrainData.dict[terrainIds[i, j]].Image;
                             mapCells[i, j].terrainImage.MakePixelPerfect();
-                            mapCells[i, j].passTime = terrainData.dict[array[i, j]].PassTime;
+                            mapCells[i, j].passTime = terrainData.dict[terrainIds[i, j]].PassTime;
                         }
                         mapCells[i, j].row = i;
                         mapCells[i, j].column = j;
@@ -170,7 +170,7 @@ public class FactionBattleMap : MonoBehaviour
                         }
                         else if (mapCells[i, j].TerrainId == FactionTerrainID.Farm)
                         {
-                            SetForeastSprite(i, j, TerrainName.farm2);
+                            SetForestSprite(i, j, TerrainName.farm2);
                         }
                         else if (mapCells[i, j].TerrainId == FactionTerrainID.Lake)
                         {
@@ -335,13 +335,13 @@ public class FactionBattleMap : MonoBehaviour
             RefreshAllCityName();
             return;
         }
-        if (isDisplaySoildier)
+        if (isDisplaySoldier)
         {
             RefreshAllCityName();
         }
         else
         {
-            RefreshCitySoildierCount(true);
+            RefreshCitySoldierCount(true);
         }
     }
     /// <summary>
@@ -377,8 +377,8 @@ public class FactionBattleMap : MonoBehaviour
             int targetClientID = mapCell.row * 100 + mapCell.column;
             FactionBattleUI.instance.FctBattleMap.ResetList();
             FactionBattleUI.instance.FctBattleMap.GetRoute(FactionBattleUI.FBMyInfo.sitePosX, FactionBattleUI.FBMyInfo.sitePosY, mapCell.row, mapCell.column, 0, true);
-            ArrayList arrayList = FactionBattleUI.instance.FctBattleMap.GetRouteArraylist();
-            NetworkManager.FactionTeamMove(originClientID, targetClientID, arrayList, mapCell.FactionTeamMoveCallBack);
+            ArrayList route = FactionBattleUI.instance.FctBattleMap.GetRouteArraylist();
+            NetworkManager.FactionTeamMove(originClientID, targetClientID, route, mapCell.FactionTeamMoveCallBack);
             ClearCanMoveToCityList();
         }
     }
@@ -412,8 +412,8 @@ public class FactionBattleMap : MonoBehaviour
     private void KeepMapOffset()
     {
         Bounds b = NGUIMath.CalculateRelativeWidgetBounds(mapScrollView.transform, mapScrollView.transform);
-        Vector3 scrollMomentum = mPanel.CalculateConstrainOffset(b.min, b.max);
-        mapScrollView.MoveRelative(scrollMomentum);
+        Vector3 constrainOffset = mPanel.CalculateConstrainOffset(b.min, b.max);
+        mapScrollView.MoveRelative(constrainOffset);
     }
 
     /// <summary>
@@ -581,15 +581,15 @@ public class FactionBattleMap : MonoBehaviour
     {
         for (int j = 0; j <= 3; j++)
         {
-            int a = row + next[j, 0];
-            int b = col + next[j, 1];
-            if (a >= 0 && a < arrayRow && b >= 0 && b < arrayColumn)
+            int nextRow = row + next[j, 0];
+            int nextColumn = col + next[j, 1];
+            if (nextRow >= 0 && nextRow < arrayRow && nextColumn >= 0 && nextColumn < arrayColumn)
             {
-                if (mapCells[a, b].TerrainId == FactionTerrainID.Road)
+                if (mapCells[nextRow, nextColumn].TerrainId == FactionTerrainID.Road)
                 {
                     return 0;
                 }
-                else if (mapCells[a, b].TerrainId == FactionTerrainID.BlockRoad)
+                else if (mapCells[nextRow, nextColumn].TerrainId == FactionTerrainID.BlockRoad)
                 {
                     return 1;
                 }
@@ -602,9 +602,9 @@ public class FactionBattleMap : MonoBehaviour
     /// <summary>
     /// 道路类型确定后,设置其精灵图贴图方向。
     /// </summary>
-    void SetRotateSprite(bool isTerrainSprite, int factionType, int row, int col)
+    void SetRotateSprite(bool isTerrainSprite, int roadType, int row, int col)
     {
-        switch (factionType)
+        switch (roadType)
         {
             case (int)RoadType.HorizontalStraight:
                 RotateSprite(isTerrainSprite, row, col, 0);
@@ -855,9 +855,9 @@ public class FactionBattleMap : MonoBehaviour
     /// <summary>
     /// 设置水域精灵的角度
     /// </summary>
-    void RotateRiverSprite(bool isTerrainSprite, int factionType, int row, int col)
+    void RotateRiverSprite(bool isTerrainSprite, int riverType, int row, int col)
     {
-        switch (factionType)
+        switch (riverType)
         {
             case (int)RiverType.Straight_Horizontal:
                 RotateSprite(isTerrainSprite, row, col, 0);
@@ -985,10 +985,10 @@ public class FactionBattleMap : MonoBehaviour
     /// <param name="rowIndex"></param>
     /// <param name="columnIndex"></param>
     /// <param name="imageName"></param>
-    void SetForeastSprite(int rowIndex, int columnIndex, string imageName)
+    void SetForestSprite(int rowIndex, int columnIndex, string imageName)
     {
-        float rendomNum = UnityEngine.Random.Range(0, 1f);
-        if (rendomNum > 0.8f)
+        float randomNum = UnityEngine.Random.Range(0, 1f);
+        if (randomNum > 0.8f)
         {
             mapCells[rowIndex, columnIndex].terrainImage.spriteName = imageName;
             ResetSpriteSize(true, rowIndex, columnIndex);
@@ -1041,7 +1041,7 @@ public class FactionBattleMap : MonoBehaviour
             cell.cityNameLabel.color = Color.black;
             SetCityName(cell.row, cell.column);
         }
-        isDisplaySoildier = false;
+        isDisplaySoldier = false;
 }
     /// <summary>
     /// 显示城和集中点名字
@@ -1222,9 +1222,9 @@ public class FactionBattleMap : MonoBehaviour
     /// <param name="originColumn"></param>
     /// <param name="targetRow"></param>
     /// <param name="targetColumn"></param>
-    public void GetRoute(int originRow, int originColumn, int targetRow, int targetColumn, int step, bool isFristCell = false)
+    public void GetRoute(int originRow, int originColumn, int targetRow, int targetColumn, int step, bool isFirstCell = false)
     {
-        if (!isFristCell)
+        if (!isFirstCell)
         {
             if (mapCells[originRow, originColumn].TerrainId == FactionTerrainID.SmallCity || mapCells[originRow, originColumn].TerrainId == FactionTerrainID.BigCity || mapCells[originRow, originColumn].TerrainId == FactionTerrainID.MiddleCity)
             {
@@ -1249,13 +1249,13 @@ public class FactionBattleMap : MonoBehaviour
 
         for (int i = 0; i <= 3; i++)
         {
-            int a = originRow + next[i, 0];
-            int b = originColumn + next[i, 1];
-            if (a >= 0 && a < arrayRow && b >= 0 && b < arrayColumn && mapCells[a, b].passTime != -1 && mark[a, b] == 0)
+            int nextRow = originRow + next[i, 0];
+            int nextColumn = originColumn + next[i, 1];
+            if (nextRow >= 0 && nextRow < arrayRow && nextColumn >= 0 && nextColumn < arrayColumn && mapCells[nextRow, nextColumn].passTime != -1 && mark[nextRow, nextColumn] == 0)
             {
-                mark[a, b] = 1;
-                GetRoute(a, b, targetRow, targetColumn, step + 1);
-                mark[a, b] = 0;
+                mark[nextRow, nextColumn] = 1;
+                GetRoute(nextRow, nextColumn, targetRow, targetColumn, step + 1);
+                mark[nextRow, nextColumn] = 0;
             }
         }
     }
@@ -1358,7 +1358,7 @@ public class FactionBattleMap : MonoBehaviour
         {
             FactionBattleUI.FBMyInfo.sitePosX = FactionBattleUI.FBMyInfo.siteID / 100;
             FactionBattleUI.FBMyInfo.sitePosY = FactionBattleUI.FBMyInfo.siteID % 100;
-            RefreshFactionBattleMovoInfo();
+            RefreshFactionBattleMoveInfo();
             if (FactionBattleUI.FBMyInfo.siteID == 0) {
                 FactionBattleUI.instance.ShowMyInfo(false);
             }
@@ -1368,7 +1368,7 @@ public class FactionBattleMap : MonoBehaviour
         /// <summary>
     /// 刷新信息
     /// </summary>
-    public void RefreshFactionBattleMovoInfo()
+    public void RefreshFactionBattleMoveInfo()
     {
         if (FactionBattleUI.FBMyInfo.teamAlive)
         {
@@ -1377,7 +1377,7 @@ public class FactionBattleMap : MonoBehaviour
             {
                 if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Fight)
                 {
-                    RefreshCitySoildierCount();
+                    RefreshCitySoldierCount();
                     ClearCanMoveToCityList();
                     ShowBattleArrow(false);
                     FactionBattleUI.FBMyInfo.sitePosX = FactionBattleUI.FBMyInfo.siteID / 100;
@@ -1386,7 +1386,7 @@ public class FactionBattleMap : MonoBehaviour
                 }
                 else if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Operate)
                 {
-                    CelectionAllVFX();
+                    HideAllVFX();
                     ClearCanMoveToCityList();
                     GetTargetCell(FactionBattleUI.FBMyInfo.sitePosX, FactionBattleUI.FBMyInfo.sitePosY);
                     int mapCellRow = FactionBattleUI.FBMyInfo.sitePosX;
@@ -1396,15 +1396,15 @@ public class FactionBattleMap : MonoBehaviour
                         FactionBattleUI.instance.RefreshHorsePosition(mapCells[mapCellRow, mapCellColumn].transform.position, true, mapCells[mapCellRow, mapCellColumn].transform);
                     }
                     ShowBattleArrow(false);
-                    RefreshCitySoildierCount();
+                    RefreshCitySoldierCount();
                 }
                 else if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Rest)
                 {
-                    CelectionAllVFX();
+                    HideAllVFX();
                 }
                 else if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Join)
                 {
-                    CelectionAllVFX();
+                    HideAllVFX();
                     if (FactionBattleUI.FBMyInfo.siteID != 0)
                     {
                         FactionBattleUI.instance.RefreshHorsePosition(mapCells[FactionBattleUI.FBMyInfo.sitePosX, FactionBattleUI.FBMyInfo.sitePosY].transform.position, true, mapCells[FactionBattleUI.FBMyInfo.sitePosX, FactionBattleUI.FBMyInfo.sitePosY].transform);
@@ -1412,12 +1412,12 @@ public class FactionBattleMap : MonoBehaviour
                 }
                 else if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Reward)
                 {
-                    CelectionAllVFX();
+                    HideAllVFX();
                 }
             }
             else if (FactionBattleUI.FBMyInfo.troopState == FactionTroopState.Moving)
             {
-                CelectionAllVFX();
+                HideAllVFX();
                 FactionBattleUI.FBMyInfo.sitePosX = FactionBattleUI.FBMyInfo.siteID / 100;
                 FactionBattleUI.FBMyInfo.sitePosY = FactionBattleUI.FBMyInfo.siteID % 100;
                 if (FactionBattleUI.FBMyInfo.lastSitePosX == 0 && FactionBattleUI.FBMyInfo.lastSitePosY == 0)
@@ -1431,27 +1431,27 @@ public class FactionBattleMap : MonoBehaviour
                 FactionBattleUI.instance.FctBattleMap.SetAttackArrowRotation(arrowPosition, directionVector3, arrowAngle);
                 FactionBattleUI.instance.RefreshHorsePosition(arrowPosition, false, null);
                 ClearCanMoveToCityList();
-                RefreshCitySoildierCount();
+                RefreshCitySoldierCount();
             }
             else if (FactionBattleUI.FBMyInfo.troopState == FactionTroopState.DoNotJoinBattle)
             {
                 FactionBattleUI.instance.ShowMyInfo(false);
                 FactionBattleUI.instance.ShowTroopDeadSprite(false);
                 ShowBattleArrow(false);
-                CelectionAllVFX();
+                HideAllVFX();
                 SetCityBG();
                 RefreshSlider();
                 FactionBattleUI.instance.ShowMyInfo(false);
-                RefreshCitySoildierCount();
+                RefreshCitySoldierCount();
             }
             else if (FactionBattleUI.FBMyInfo.troopState == FactionTroopState.NoJoinTroop)
             {
-                CelectionAllVFX();
+                HideAllVFX();
                 FactionBattleUI.instance.ShowMyInfo(false);
             }
             else if (FactionBattleUI.FBMyInfo.troopState == FactionTroopState.TroopDead)
             {
-                CelectionAllVFX();
+                HideAllVFX();
                 FactionBattleUI.instance.ShowMyInfo(false);
                 ClearCanMoveToCityList();
                 FactionBattleUI.instance.ShowTroopDeadSprite(true);
@@ -1460,7 +1460,7 @@ public class FactionBattleMap : MonoBehaviour
         }
         else
         {
-            CelectionAllVFX();
+            HideAllVFX();
             FactionBattleUI.instance.ShowMyInfo(false);
             ClearCanMoveToCityList();
             FactionBattleUI.instance.ShowTroopDeadSprite(true);
@@ -1490,10 +1490,10 @@ public class FactionBattleMap : MonoBehaviour
         for (int i = 0; i < canMoveToCityList.Count; i++)
         {
             FactionBattleMapCell cell = canMoveToCityList[i] as FactionBattleMapCell;
-            int tempClientID = cell.row * 100 + cell.column;
-            if (FactionBattleUI.instance.Sites.ContainsKey(tempClientID))
+            int siteId = cell.row * 100 + cell.column;
+            if (FactionBattleUI.instance.Sites.ContainsKey(siteId))
             {
-                FactionBattleSite mSite = FactionBattleUI.instance.Sites[tempClientID];
+                FactionBattleSite mSite = FactionBattleUI.instance.Sites[siteId];
                 if (FactionBattleUI.FBMyInfo.factionId == mSite.factionId || mSite.factionId == FactionID.None)
                 {
                     ShowTipArrow(cell.row, cell.column, "rank_07", true);
@@ -1564,9 +1564,9 @@ public class FactionBattleMap : MonoBehaviour
     /// <summary>
     /// 刷新已知城池兵力情况
     /// </summary>
-    public void RefreshCitySoildierCount(bool forceRefresh = false)
+    public void RefreshCitySoldierCount(bool forceRefresh = false)
     {
-        if (isDisplaySoildier || forceRefresh)
+        if (isDisplaySoldier || forceRefresh)
         {
             for (int i = 0; i < cityList.Count; i++)
             {
@@ -1578,7 +1578,7 @@ public class FactionBattleMap : MonoBehaviour
                     cell.cityNameLabel.text = string.Format("[00CCFF]{0}[-] [000000]:[-] [CD0000]{1}[-]", mSite.troopNum1, mSite.troopNum2);
                 }
             }
-            isDisplaySoildier = true;
+            isDisplaySoldier = true;
         }
     }
     /// <summary>
@@ -1630,7 +1630,7 @@ public class FactionBattleMap : MonoBehaviour
     /// </summary>
     /// <param name="row"></param>
     /// <param name="column"></param>
-    void CelectionSingleVFX(int row, int column)
+    void HideSingleVFX(int row, int column)
     {
         if (mapCells[row, column].transform.Find("swordVFX") != null)
         {
@@ -1641,14 +1641,14 @@ public class FactionBattleMap : MonoBehaviour
     /// <summary>
     /// 隐藏全部特效
     /// </summary>
-    void CelectionAllVFX()
+    void HideAllVFX()
     {
         for (int i = 0; i < cityList.Count; i++)
         {
             FactionBattleMapCell cell = cityList[i] as FactionBattleMapCell;
             if (FactionBattleUI.instance.Sites.ContainsKey(cell.row * 100 + cell.column))
             {
-                CelectionSingleVFX(cell.row, cell.column);
+                HideSingleVFX(cell.row, cell.column);
             }
         }
     }
@@ -1671,11 +1671,11 @@ public class FactionBattleMap : MonoBehaviour
         }
         else
         {
-            GameObject obj = NGUITools.AddChild(mapCells[row, column].gameObject, battleVFXPrefab);
-            obj.name = "swordVFX";
-            obj.transform.localPosition = Vector3.one;
-            obj.transform.localScale = Vector3.one;
-            obj.SetActive(true);
+            GameObject vfxObj = NGUITools.AddChild(mapCells[row, column].gameObject, battleVFXPrefab);
+            vfxObj.name = "swordVFX";
+            vfxObj.transform.localPosition = Vector3.one;
+            vfxObj.transform.localScale = Vector3.one;
+            vfxObj.SetActive(true);
         }
     }
 
@@ -1695,7 +1695,7 @@ public class FactionBattleMap : MonoBehaviour
                     if (mSite.isPK)
                     {
                         if (cell.transform.position.y >= 0.530f || cell.transform.position.y <= -0.720f) {
-                            CelectionSingleVFX(cell.row, cell.column);
+                            HideSingleVFX(cell.row, cell.column);
                         }
                         else
                         {

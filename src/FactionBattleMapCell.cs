@@ -88,8 +88,8 @@ public class FactionBattleMapCell : MonoBehaviour
 				FactionBattleUI.instance.FctBattleMap.GetRoute(FactionBattleUI.FBMyInfo.sitePosX,
 					FactionBattleUI.FBMyInfo.sitePosY, row, column, 0, true);
 				
-				ArrayList al = FactionBattleUI.instance.FctBattleMap.GetRouteArraylist();
-				NetworkManager.FactionTeamMove(now, to, al, FactionTeamMoveCallBack);
+				ArrayList route = FactionBattleUI.instance.FctBattleMap.GetRouteArraylist();
+				NetworkManager.FactionTeamMove(now, to, route, FactionTeamMoveCallBack);
 			}
 		}
 	}
@@ -118,11 +118,11 @@ public class FactionBattleMapCell : MonoBehaviour
 			FactionBattleUI.FBMyInfo.lastSitePosY = FactionBattleUI.FBMyInfo.siteID % 100;
 			
 			// move the arrow and the character sprite
-			Vector3 angle = FactionBattleUI.instance.FctBattleMap.GetArrowDirection(row,column);
+			Vector3 direction = FactionBattleUI.instance.FctBattleMap.GetArrowDirection(row,column);
 			Vector3 pos 	= FactionBattleUI.instance.FctBattleMap.GetArrowPosition(row,column);
-			float ang 	= Vector3.Angle(-Vector3.right,angle);
+			float arrowAngle 	= Vector3.Angle(-Vector3.right,direction);
 			
-			FactionBattleUI.instance.FctBattleMap.SetAttackArrowRotation(pos, angle, ang);
+			FactionBattleUI.instance.FctBattleMap.SetAttackArrowRotation(pos, direction, arrowAngle);
 			FactionBattleUI.instance.FctBattleMap.SetBattleArrow(FactionBattleUI.FBMyInfo.lastSitePosX, FactionBattleUI.FBMyInfo.lastSitePosY,
 					row, column);
 			FactionBattleUI.instance.FctBattleMap.ShowBattleArrow(true);
@@ -133,45 +133,45 @@ public class FactionBattleMapCell : MonoBehaviour
 		}
 	}
 	
-	public void SetRoadType(bool isTerrainSprite, int type, int landType, bool isCity=false)
+	public void SetRoadType(bool isTerrainSprite, int type, int aroundType, bool isCity=false)
     {
         switch(type)
         {
         case 1:
-		    SetRoadSprite(isTerrainSprite, 1, landType);
+		    SetRoadSprite(isTerrainSprite, 1, aroundType);
             break;
         case 2:
-		    SetRoadSprite(isTerrainSprite, 2, landType);
+		    SetRoadSprite(isTerrainSprite, 2, aroundType);
             break;
         case 3:
-		    SetRoadSprite(isTerrainSprite, 3, landType);
+		    SetRoadSprite(isTerrainSprite, 3, aroundType);
             break;
         case 4:
-		    SetRoadSprite(isTerrainSprite, 4, landType);
+		    SetRoadSprite(isTerrainSprite, 4, aroundType);
             break;    
         case 5:
-		    SetRoadSprite(isTerrainSprite, 5, landType);
+		    SetRoadSprite(isTerrainSprite, 5, aroundType);
             break; 
         case 6:
-		    SetRoadSprite(isTerrainSprite, 6, landType);
+		    SetRoadSprite(isTerrainSprite, 6, aroundType);
             break; 
         case 7:
-		    SetRoadSprite(isTerrainSprite, 7, landType);
+		    SetRoadSprite(isTerrainSprite, 7, aroundType);
             break; 
         case 8:
-		    SetRoadSprite(isTerrainSprite, 8, landType);
+		    SetRoadSprite(isTerrainSprite, 8, aroundType);
             break;  
         case 9:
-		    SetRoadSprite(isTerrainSprite, 9, landType);
+		    SetRoadSprite(isTerrainSprite, 9, aroundType);
             break;  
         case 10:
-		    SetRoadSprite(isTerrainSprite, 10, landType);
+		    SetRoadSprite(isTerrainSprite, 10, aroundType);
             break; 
         case 11:
-		    SetRoadSprite(isTerrainSprite, 11, landType);
+		    SetRoadSprite(isTerrainSprite, 11, aroundType);
             break; 
         default:
-		    SetRoadSprite(isTerrainSprite, type, landType);
+		    SetRoadSprite(isTerrainSprite, type, aroundType);
             break; 
         }
 	}
