@@ -129,11 +129,10 @@ public class FactionBattleMap : MonoBehaviour
                         mapCells[i, j].TerrainId = (FactionTerrainID)terrainIds[i, j];
                         mapCells[i, j].landImage.atlas = factionAtlas;
                         mapCells[i, j].terrainImage.atlas = factionAtlas;
-                        int value = terrainIds[i, j];
-                        if (value == TERRAINID)
+                        if (terrainIds[i, j] == TERRAINID)
                         {
-                            mapCells[i, j].terrainImage.spriteName = terrainData.dict[1006].Image;
-                            mapCells[i, j].passTime = terrainData.dict[1006].PassTime;
+                            mapCells[i, j].terrainImage.spriteName = terrainData.dict[(int)FactionTerrainID.Farm].Image;
+                            mapCells[i, j].passTime = terrainData.dict[(int)FactionTerrainID.Farm].PassTime;
                         }
                         else
                         {
@@ -177,7 +176,7 @@ public class FactionBattleMap : MonoBehaviour
                             GetRiverFlag(i, j);
                             int roadType = GetRoadType(i, j);
                             SetRiverType(true, roadType, i, j);
-                            if (roadType != 3 && roadType != 4 && roadType != 5 && roadType != 6)
+                            if (roadType != (int)RiverType.CornerOut_Right && roadType != (int)RiverType.CornerOut_Left && roadType != (int)RiverType.CornerInner_Left && roadType != (int)RiverType.CornerInner_Right)
                             {
                                 RotateRiverSprite(true, roadType, i, j);
                             }
@@ -198,11 +197,11 @@ public class FactionBattleMap : MonoBehaviour
                         {
                             GetRoadFlag(i, j);
                             int roadType = GetRoadType(i, j);
-                            if (roadType == 1)
+                            if (roadType == (int)RoadType.HorizontalStraight)
                             {
                                 SetTerrainSprite(i, j, TerrainName.horizontalFerryCrossing);
                             }
-                            else if (roadType == 2)
+                            else if (roadType == (int)RoadType.VerticalStraight)
                             {
                                 SetTerrainSprite(i, j, TerrainName.verticalFerryCrossing);
                             }
@@ -513,63 +512,63 @@ public class FactionBattleMap : MonoBehaviour
     {
         if (directionFlag[1] == 1 && directionFlag[3] == 1 && directionFlag[0] == 0 && directionFlag[2] == 0)
         {
-            return 1;//RoadType.HorizontalStraight
+            return (int)RoadType.HorizontalStraight;
         }
         else if (directionFlag[1] == 1 && directionFlag[3] == 0 && directionFlag[0] == 0 && directionFlag[2] == 0)
         {
-            return 1;
+            return (int)RoadType.HorizontalStraight;
         }
         else if (directionFlag[3] == 1 && directionFlag[1] == 0 && directionFlag[0] == 0 && directionFlag[2] == 0)
         {
-            return 1;
+            return (int)RoadType.HorizontalStraight;
         }
         else if (directionFlag[2] == 1 && directionFlag[1] == 0 && directionFlag[0] == 0 && directionFlag[3] == 0)
         {
-            return 2;//RoadType.VerticalStraight
+            return (int)RoadType.VerticalStraight;
         }
         else if (directionFlag[0] == 1 && directionFlag[2] == 0 && directionFlag[1] == 0 && directionFlag[3] == 0)
         {
-            return 2;
+            return (int)RoadType.VerticalStraight;
         }
         else if (directionFlag[0] == 1 && directionFlag[2] == 1 && directionFlag[1] == 0 && directionFlag[3] == 0)
         {
-            return 2;
+            return (int)RoadType.VerticalStraight;
         }
         else if (directionFlag[0] == 1 && directionFlag[1] == 1 && directionFlag[2] == 0 && directionFlag[3] == 0)
         {
-            return 3;//RoadType.RightOutCorner
+            return (int)RoadType.RightOutCorner;
         }
         else if (directionFlag[0] == 1 && directionFlag[3] == 1 && directionFlag[1] == 0 && directionFlag[2] == 0)
         {
-            return 4;//RoadType.LeftOutCorne
+            return (int)RoadType.LeftOutCorne;
         }
         else if (directionFlag[2] == 1 && directionFlag[3] == 1 && directionFlag[0] == 0 && directionFlag[1] == 0)
         {
-            return 5;//RoadType.LeftInnerCorner
+            return (int)RoadType.LeftInnerCorner;
         }
         else if (directionFlag[1] == 1 && directionFlag[2] == 1 && directionFlag[0] == 0 && directionFlag[3] == 0)
         {
-            return 6;//RoadType.RightInnerCorner
+            return (int)RoadType.RightInnerCorner;
         }
         else if (directionFlag[0] == 1 && directionFlag[1] == 1 && directionFlag[3] == 1 && directionFlag[2] == 0)
         {
-            return 7;//RoadType.T_Up
+            return (int)RoadType.T_Up;
         }
         else if (directionFlag[0] == 1 && directionFlag[1] == 1 && directionFlag[2] == 1 && directionFlag[3] == 0)
         {
-            return 8;//RoadType.T_Right
+            return (int)RoadType.T_Right;
         }
         else if (directionFlag[0] == 1 && directionFlag[2] == 1 && directionFlag[3] == 1 && directionFlag[1] == 0)
         {
-            return 9;//RoadType.T_Left
+            return (int)RoadType.T_Left;
         }
         else if (directionFlag[1] == 1 && directionFlag[2] == 1 && directionFlag[3] == 1 && directionFlag[0] == 0)
         {
-            return 10;//RoadType.T_Down
+            return (int)RoadType.T_Down;
         }
         else if (directionFlag[0] == 1 && directionFlag[1] == 1 && directionFlag[2] == 1 && directionFlag[3] == 1)
         {
-            return 11;//RoadType.Cross
+            return (int)RoadType.Cross;
         }
         else if (directionFlag[0] == 0 && directionFlag[1] == 0 && directionFlag[2] == 0 && directionFlag[3] == 0)
         {
@@ -741,37 +740,37 @@ public class FactionBattleMap : MonoBehaviour
     {
         switch (type)
         {
-            case 1:
+            case (int)RiverType.Straight_Horizontal:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 2:
+            case (int)RiverType.Straight_Vertical:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 3:
+            case (int)RiverType.CornerOut_Right:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 4:
+            case (int)RiverType.CornerOut_Left:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 5:
+            case (int)RiverType.CornerInner_Left:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 6:
+            case (int)RiverType.CornerInner_Right:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 7:
+            case (int)RiverType.T_River_3Direction_up:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 8:
+            case (int)RiverType.T_River_3Direction_right:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 9:
+            case (int)RiverType.T_River_3Direction_left:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 10:
+            case (int)RiverType.T_River_3Direction_bottom:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
-            case 11:
+            case (int)RiverType.Cross_River_4Direction:
                 SetRiverSprite(isTerrainSprite, type, row, col);
                 break;
             default:
@@ -1026,8 +1025,7 @@ public class FactionBattleMap : MonoBehaviour
     void SetCityName(int rowIndex, int columnIndex)
     {
         FactionMapCellData cellData = DataManager.GetFactionMapCellData(rowIndex, columnIndex);
-        string nameKey = cellData.NameLocKey;
-        mapCells[rowIndex, columnIndex].cityNameLabel.text = TextManager.GetText(nameKey);
+        mapCells[rowIndex, columnIndex].cityNameLabel.text = TextManager.GetText(cellData.NameLocKey);
     }
 
     /// <summary>
@@ -1088,8 +1086,7 @@ public class FactionBattleMap : MonoBehaviour
     {
         Vector3 finalPosition = GetMapCellPosition(row, column);
         Vector3 beginningPosition = GetMapCellPosition(FactionBattleUI.FBMyInfo.lastSitePosX, FactionBattleUI.FBMyInfo.lastSitePosY);
-        Vector3 direction = (finalPosition - beginningPosition).normalized;
-        return direction;
+        return (finalPosition - beginningPosition).normalized;
     }
     public Vector3 GetArrowPosition(int row, int column)
     {
@@ -1097,8 +1094,7 @@ public class FactionBattleMap : MonoBehaviour
         Vector3 beginningPosition = GetMapCellPosition(FactionBattleUI.FBMyInfo.lastSitePosX, FactionBattleUI.FBMyInfo.lastSitePosY);
         Vector3 directionVector3 = finalPosition - beginningPosition;
         directionVector3 = new Vector3(directionVector3.x * 0.5f, directionVector3.y * 0.5f, directionVector3.z);
-        Vector3 tempVector3 = beginningPosition + directionVector3;
-        return tempVector3;
+        return beginningPosition + directionVector3;
     }
     /// <summary>
     /// 显示战斗方向
@@ -1298,8 +1294,7 @@ public class FactionBattleMap : MonoBehaviour
 
     public bool GetCityFromList(int row, int column)
     {
-        FactionBattleMapCell mapCell = mapCells[row, column];
-        if (canMoveToCityList.Contains(mapCell))
+        if (canMoveToCityList.Contains(mapCells[row, column]))
         {
             return true;
         }
@@ -1514,8 +1509,7 @@ public class FactionBattleMap : MonoBehaviour
         //输入的row和column为客户端的坐标系统
         if (FactionBattleUI.instance.Sites.ContainsKey(row * 100 + column))
         {
-            FactionBattleSite mSite = FactionBattleUI.instance.Sites[row * 100 + column];
-            return mSite.factionId;
+            return FactionBattleUI.instance.Sites[row * 100 + column].factionId;
         }
         return FactionID.None;
     }

@@ -137,38 +137,38 @@ public class FactionBattleMapCell : MonoBehaviour
     {
         switch(type)
         {
-        case 1:
-		    SetRoadSprite(isTerrainSprite, 1, aroundType);
+        case (int)RoadType.HorizontalStraight:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.HorizontalStraight, aroundType);
             break;
-        case 2:
-		    SetRoadSprite(isTerrainSprite, 2, aroundType);
+        case (int)RoadType.VerticalStraight:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.VerticalStraight, aroundType);
             break;
-        case 3:
-		    SetRoadSprite(isTerrainSprite, 3, aroundType);
+        case (int)RoadType.RightOutCorner:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.RightOutCorner, aroundType);
             break;
-        case 4:
-		    SetRoadSprite(isTerrainSprite, 4, aroundType);
+        case (int)RoadType.LeftOutCorne:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.LeftOutCorne, aroundType);
             break;    
-        case 5:
-		    SetRoadSprite(isTerrainSprite, 5, aroundType);
+        case (int)RoadType.LeftInnerCorner:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.LeftInnerCorner, aroundType);
             break; 
-        case 6:
-		    SetRoadSprite(isTerrainSprite, 6, aroundType);
+        case (int)RoadType.RightInnerCorner:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.RightInnerCorner, aroundType);
             break; 
-        case 7:
-		    SetRoadSprite(isTerrainSprite, 7, aroundType);
+        case (int)RoadType.T_Up:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.T_Up, aroundType);
             break; 
-        case 8:
-		    SetRoadSprite(isTerrainSprite, 8, aroundType);
+        case (int)RoadType.T_Right:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.T_Right, aroundType);
             break;  
-        case 9:
-		    SetRoadSprite(isTerrainSprite, 9, aroundType);
+        case (int)RoadType.T_Left:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.T_Left, aroundType);
             break;  
-        case 10:
-		    SetRoadSprite(isTerrainSprite, 10, aroundType);
+        case (int)RoadType.T_Down:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.T_Down, aroundType);
             break; 
-        case 11:
-		    SetRoadSprite(isTerrainSprite, 11, aroundType);
+        case (int)RoadType.Cross:
+		    SetRoadSprite(isTerrainSprite, (int)RoadType.Cross, aroundType);
             break; 
         default:
 		    SetRoadSprite(isTerrainSprite, type, aroundType);
@@ -178,7 +178,7 @@ public class FactionBattleMapCell : MonoBehaviour
 	
 	public void SetRoadSprite(bool isTerrainSprite, int rType, int aroundType)
 	{
-            if (rType == 1)
+            if (rType == (int)RoadType.HorizontalStraight)
             {
             	if (isTerrainSprite)
 	            {
@@ -217,7 +217,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if (rType == 2)
+            else if (rType == (int)RoadType.VerticalStraight)
             {
                 if (isTerrainSprite)
                 {
@@ -246,7 +246,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == 3 || rType == 4 || rType == 5 || rType == 6)
+            else if(rType == (int)RoadType.RightOutCorner || rType == (int)RoadType.LeftOutCorne || rType == (int)RoadType.LeftInnerCorner || rType == (int)RoadType.RightInnerCorner)
             {
                 if (isTerrainSprite)
                 {
@@ -271,7 +271,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == 7 || rType == 8 || rType == 9 || rType == 10)
+            else if(rType == (int)RoadType.T_Up || rType == (int)RoadType.T_Right || rType == (int)RoadType.T_Left || rType == (int)RoadType.T_Down)
             {
                 if (isTerrainSprite)
                 {
@@ -296,7 +296,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == 11)
+            else if(rType == (int)RoadType.Cross)
             {
                 if (TerrainId == FactionTerrainID.Road || aroundType == 0)
                 {
