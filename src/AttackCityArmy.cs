@@ -8,8 +8,7 @@ public class AttackCityArmy : MonoBehaviour {
 	public SoldierId SoldierId {
 
 		set {
-			Soldier s = new Soldier( value, true );
-			battleArmyItem.Soldier = s;
+			battleArmyItem.Soldier = new Soldier( value, true );
 			RandomLeader();
 		}
 		get { return battleArmyItem.SoldierId; }
@@ -24,8 +23,7 @@ public class AttackCityArmy : MonoBehaviour {
 	}
 
 	public void RandomLeader(){
-		ACArmyLeader leader = (ACArmyLeader)GOLib.Tool.RandomTool.IntRange( 0, 3 );
-		SetLeader( leader );
+		SetLeader( (ACArmyLeader)GOLib.Tool.RandomTool.IntRange( 0, 3 ) );
 	}
 
 	void Start () {

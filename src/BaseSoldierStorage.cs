@@ -311,8 +311,7 @@ public class BaseSoldierStorage : IHeroStorage
 
 	public void RenewFightingPower()
     {
-        long whichFp = 0;
-		whichFp = this.PopulationCount * (this.mSoldier.FinalAttack + this.mSoldier.FinalDefence);
+        long whichFp = this.PopulationCount * (this.mSoldier.FinalAttack + this.mSoldier.FinalDefence);
 		whichFp = System.Convert.ToInt64((this.HeroImpact / 1000F + 1) * whichFp);
 		whichFp += this.PopulationCount * this.mSoldier.FinalHP;
 		foreach (Hero hero in this.Heros)
@@ -330,11 +329,11 @@ public class BaseSoldierStorage : IHeroStorage
 		if(whichFp<=0 && this.PopulationCount>0){
 			whichFp = 1;
 		}
-		int temp = Convert.ToInt32(whichFp)/10;
-		if(temp <= 0  && this.PopulationCount>0){
-			temp = 1;
+		int fightingPower = Convert.ToInt32(whichFp)/10;
+		if(fightingPower <= 0  && this.PopulationCount>0){
+			fightingPower = 1;
 		}
-        this.FightingPower = temp;
+        this.FightingPower = fightingPower;
     }
     public void RenewFightingPower(Hero whichHero)
     {

@@ -21,8 +21,7 @@ public class CondiEquipmentProducer {
 	
 	public int CondiCanProducedCount{
 		get{
-			int result = 0;
-			return result;
+			return 0;
 		}
 	}
 	

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using SimpleJson;
 using UnityEngine;
 
-public class SingleBuildingDisptachTask : SingleBaseDispatchTask
+public class SingleBuildingDispatchTask : SingleBaseDispatchTask
 {
 	private BuildingId mBuildingId;
 	private List<Hero> mHeroList;
 	public override List<Hero> DispatchedHeroList { get { return mHeroList; } }
 
-	public SingleBuildingDisptachTask(BuildingId buildingId, List<Hero> heroList)
+	public SingleBuildingDispatchTask(BuildingId buildingId, List<Hero> heroList)
 	{
 		mBuildingId = buildingId;
 		mHeroList = heroList;
@@ -41,7 +41,7 @@ public class SingleBuildingDisptachTask : SingleBaseDispatchTask
 	public override void OnError()
 	{
 		base.OnError();
-		Debug.LogWarning("An error happened when SingleBuildingDisptachTask running, bid : " + Convert.ToInt32(mBuildingId));
+		Debug.LogWarning("An error happened when SingleBuildingDispatchTask running, bid : " + Convert.ToInt32(mBuildingId));
 	}
 }
 

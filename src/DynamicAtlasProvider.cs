@@ -50,7 +50,7 @@ public class DynamicAtlasLoader
 	bool isLoading;
 	bool needLoad;
 	List<GameObjectWithDynamicSprites> mObjectWaitForAtlasList = new List<GameObjectWithDynamicSprites>();
-	Dictionary<UnityEngine.GameObject, GameObjectWithDynamicSprites> mObjectsUseingAtlasDict = new Dictionary<GameObject, GameObjectWithDynamicSprites>(); //所有调用了该Atlas的物体
+	Dictionary<UnityEngine.GameObject, GameObjectWithDynamicSprites> mObjectsUsingAtlasDict = new Dictionary<GameObject, GameObjectWithDynamicSprites>(); //所有调用了该Atlas的物体
 
 	public DynamicAtlasLoader(DynamicAtlasEnum whichAtlas, bool enableLoadWhenPageNotReady = false)
 	{
@@ -105,7 +105,7 @@ public class DynamicAtlasLoader
 				}
 				else
 				{
-					if (mObjectsUseingAtlasDict.Count <= 0) //当前没有物体使用图集，则卸载掉
+					if (mObjectsUsingAtlasDict.Count <= 0) //当前没有物体使用图集，则卸载掉
 					{
 						UnloadAtlas();
 					}
@@ -128,9 +128,9 @@ public class DynamicAtlasLoader
 	{
 		// A repeat request for the same object only fires its callback. Its sprites are not
 		// refreshed and it is not queued again.
-		if (!mObjectsUseingAtlasDict.ContainsKey(whichObject.gameObject))
+		if (!mObjectsUsingAtlasDict.ContainsKey(whichObject.gameObject))
 		{ 
-			mObjectsUseingAtlasDict.Add(whichObject.gameObject, whichObject);
+			mObjectsUsingAtlasDict.Add(whichObject.gameObject, whichObject);
 		}
 		else
 		{
@@ -162,11 +162,11 @@ public class DynamicAtlasLoader
 	//该取消主动调用, 只有在对象失效, 或者手动结束使用时调用
 	public void CancelProvideAtlas(GameObjectWithDynamicSprites whichObject)
 	{
-		mObjectsUseingAtlasDict.Remove(whichObject.gameObject);
+		mObjectsUsingAtlasDict.Remove(whichObject.gameObject);
 		mObjectWaitForAtlasList.Remove(whichObject);
 		// Unloading is deferred so that an object which cancels and re-requests within the next
 		// frames keeps the atlas. Once the coroutine host is gone, the atlas is unloaded at once.
-		if (mObjectsUseingAtlasDict.Count <= 0 && mEnableDynamicLoad)
+		if (mObjectsUsingAtlasDict.Count <= 0 && mEnableDynamicLoad)
 		{ 
 			if (!GOLib.Tool.CoroutineTool.HasDestroyed)
 			{
@@ -193,7 +193,7 @@ public class DynamicAtlasLoader
 		yield return 0; //这里延迟一帧是为了处理本身存在一张图需要特殊处理的风格, 然后又需要从多张图片都能处理的风格, 避免同一个物体2次触发加载与卸载
 		yield return 0;
 		// Objects may have registered during the wait, so the count is checked again.
-		if (mObjectsUseingAtlasDict.Count <= 0) //当前没有物体使用图集，则卸载掉
+		if (mObjectsUsingAtlasDict.Count <= 0) //当前没有物体使用图集，则卸载掉
 		{
 			UnloadAtlas();
 		}
@@ -257,10 +257,10 @@ public class DynamicAtlasLoader
 		}
 		var objAtlas = mAssetBundle.Load(mResName, typeof(GameObject)) as GameObject;
 		mAtlas = objAtlas.GetComponent<UIAtlas>();
-		RefreshSpritesAfterAtlsLoaded();
+		RefreshSpritesAfterAtlasLoaded();
 	}
 
-	void RefreshSpritesAfterAtlsLoaded()
+	void RefreshSpritesAfterAtlasLoaded()
 	{
 		for (int i = 0; i < mObjectWaitForAtlasList.Count; i++)
 		{

@@ -110,7 +110,7 @@ public class ExclusiveShopItem : MonoBehaviour
                 {
                     if (flag)
                     {
-                        UISystem.Instance.exclusiveShopUI.ResetBuyCountOnCLick();
+                        UISystem.Instance.exclusiveShopUI.ResetBuyCountOnClick();
                     }
                 });
         }

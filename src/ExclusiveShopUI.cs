@@ -39,7 +39,7 @@ public class ExclusiveShopUI : BaseUI
 		}
 	}
 
-	public void ResetBuyCountOnCLick()
+	public void ResetBuyCountOnClick()
 	{
 		NetworkManager.ExclusiveShopResetBuyCount(ResetBuyCountFinish);
 	}

@@ -120,7 +120,7 @@ public class ArmyTests
 			int fightingPower = Player.TotalFightingPower;
 
 			List<Hero> failed = RunChain(
-				new SingleBuildingDisptachTask((BuildingId)2, new List<Hero> { H(1), H(2) }),
+				new SingleBuildingDispatchTask((BuildingId)2, new List<Hero> { H(1), H(2) }),
 				new SingleInvadeSoldierDispatchTask((SoldierId)1001, new List<Hero> { H(3), H(4) }),  // hero 4 is not owned
 				new SingleFamilyTeamDispatchTask(new List<Hero> { H(1), H(2) }),                      // one hero at most
 				new SingleInvadeSoldierDispatchTask((SoldierId)1002, new List<Hero> { H(1) }));
