@@ -62,17 +62,17 @@ public class AttackCityProgressItem : MonoBehaviour {
 		ShowResult();
 	}
 
-	public void SetFactionBattleData(FactionPKLogData pProgressData){
+	public void SetFactionBattleData(FactionPKLogData pPKLogData){
 		attackCityProgressData = null;
-		factionPKLogData = pProgressData;
-		if( pProgressData.atkSide == 1 ){
-			attackerNameLabel.text = pProgressData.nick1;
-			defencerNameLabel.text = pProgressData.nick2;
+		factionPKLogData = pPKLogData;
+		if( pPKLogData.atkSide == 1 ){
+			attackerNameLabel.text = pPKLogData.nick1;
+			defencerNameLabel.text = pPKLogData.nick2;
 		} else {
-			attackerNameLabel.text = pProgressData.nick2;
-			defencerNameLabel.text = pProgressData.nick1;
+			attackerNameLabel.text = pPKLogData.nick2;
+			defencerNameLabel.text = pPKLogData.nick1;
 		}
-		atkIsWin = pProgressData.winner;
+		atkIsWin = pPKLogData.winner;
 		ShowResult();
 	}
 	
