@@ -65,21 +65,21 @@ public class FBBuffBuyDialog : FixedDialog
 		adjustNumberControl.inputList.Add(inputDiamond);
 		
 		// outputlist
-		AdjustUnit outputSpeedUpItem = new AdjustUnit();
-		outputSpeedUpItem.unitObject = useCount;
-		outputSpeedUpItem.getCurrentAmount = (object obj) => 
+		AdjustUnit outputBuffItem = new AdjustUnit();
+		outputBuffItem.unitObject = useCount;
+		outputBuffItem.getCurrentAmount = (object obj) => 
 		{
 			return useCount;
 		};
-		outputSpeedUpItem.getUpperLimit = (object obj) => 
+		outputBuffItem.getUpperLimit = (object obj) => 
 		{
             return Constant.factionBuffTotal - UISystem.Instance.factionBattleUI.MyFactionBuff;
 		};
-		outputSpeedUpItem.getLowerLimit = (object obj) => 
+		outputBuffItem.getLowerLimit = (object obj) => 
 		{
 			return 0;
 		};
-		adjustNumberControl.outputList.Add(outputSpeedUpItem);
+		adjustNumberControl.outputList.Add(outputBuffItem);
 		
 		adjustNumberControl.Event_Transformed += AmountChangeHandler;
 	}

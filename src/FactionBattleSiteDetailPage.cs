@@ -153,9 +153,9 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 
 		foreach( FactionBattleTeam fbTeam in fbTeams )
 		{
-			FactionBattleTeamItem goodItem = AddFactionBattleItem();
+			FactionBattleTeamItem teamItem = AddFactionBattleItem();
 	
-			goodItem.TeamData = fbTeam;
+			teamItem.TeamData = fbTeam;
 			
 			index++;
 
@@ -189,8 +189,8 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 				countLabel.text = string.Format("{0}/{1}", 0, 0);
 			}
 
-			JsonArray pkLogList = data["logList"] as JsonArray;
-			foreach( JsonObject it in pkLogList )
+			JsonArray logList = data["logList"] as JsonArray;
+			foreach( JsonObject it in logList )
 			{
 				FactionPKLogData pklogData = new FactionPKLogData();
 				
@@ -234,9 +234,7 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 				countLabel.text = string.Format("{0}/{1}", 0, 0);
 			}
 
-			JsonArray teamList = data["teamList"] as JsonArray;
-
-			ParseTeamListData(teamList);
+			ParseTeamListData(data["teamList"] as JsonArray);
 			RefreshTeamItemList();
 		}
 
@@ -260,30 +258,30 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 
 			SimpleJson.JsonArray memberArr = item [ "member"] as JsonArray;
 
-			foreach( JsonObject fbTeamItem in memberArr )
+			foreach( JsonObject memberData in memberArr )
 			{
 				FactionBattleTeamMember fbTeamMember = new FactionBattleTeamMember();
-				fbTeamMember.uid = Convert.ToInt32 (fbTeamItem [ "uid" ] );
-				fbTeamMember.nick = fbTeamItem[ "nick" ].ToString();
+				fbTeamMember.uid = Convert.ToInt32 (memberData [ "uid" ] );
+				fbTeamMember.nick = memberData[ "nick" ].ToString();
 
-				fbTeamMember.serverid = Convert.ToInt32 ( fbTeamItem [ "serverid" ] );
-				fbTeamMember.power = Convert.ToInt32 ( fbTeamItem [ "power" ] );
-				fbTeamMember.icon = Convert.ToInt32 ( fbTeamItem [ "icon" ] );
+				fbTeamMember.serverid = Convert.ToInt32 ( memberData [ "serverid" ] );
+				fbTeamMember.power = Convert.ToInt32 ( memberData [ "power" ] );
+				fbTeamMember.icon = Convert.ToInt32 ( memberData [ "icon" ] );
 				fbTeamMember.alive = true;
 				fbTeam.members.Add(fbTeamMember);
 			}
 
 			SimpleJson.JsonArray memberDeadArr = item [ "dead"] as JsonArray;
 
-			foreach( JsonObject fbTeamItem in memberDeadArr )
+			foreach( JsonObject memberData in memberDeadArr )
 			{
 				FactionBattleTeamMember fbTeamMember = new FactionBattleTeamMember();
 
-				fbTeamMember.nick = fbTeamItem[ "nick" ].ToString();
+				fbTeamMember.nick = memberData[ "nick" ].ToString();
 				
-				fbTeamMember.serverid = Convert.ToInt32 ( fbTeamItem [ "serverid" ] );
-				fbTeamMember.power = Convert.ToInt32 ( fbTeamItem [ "power" ] );
-				fbTeamMember.icon = Convert.ToInt32 ( fbTeamItem [ "icon" ] );
+				fbTeamMember.serverid = Convert.ToInt32 ( memberData [ "serverid" ] );
+				fbTeamMember.power = Convert.ToInt32 ( memberData [ "power" ] );
+				fbTeamMember.icon = Convert.ToInt32 ( memberData [ "icon" ] );
 				fbTeamMember.alive = false;
 				fbTeam.members.Add(fbTeamMember);
 			}
@@ -302,8 +300,7 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 		Debug.Log( string.Format( "FactionTeamCreateFinish --------------- with code:{0} data:{1}", code, data ) );
 		if ( NetworkManager.CODE_OK == code )
 		{
-			SimpleJson.JsonObject teamInfoData = data["teamInfo"] as JsonObject;
-			FactionBattleUI.RefreshMyInfo( teamInfoData, false );
+			FactionBattleUI.RefreshMyInfo( data["teamInfo"] as JsonObject, false );
 			FactionBattleUI.FBMyInfo.troopState = FactionTroopState.AtSite;
 			SetLastSiteRowColumn();
 			Player.YuanBao =  Convert.ToInt32(data["leftDiamond"]);
@@ -324,24 +321,24 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 	// - [ Retrieve ] ---------------------------------------------------------
 	public FactionBattleTeamItem AddFactionBattleItem()
 	{
-		FactionBattleTeamItem goodItem;
+		FactionBattleTeamItem teamItem;
 		
 		if( recycledTroopItemQueue.Count > 0 )
 		{
-			goodItem = recycledTroopItemQueue.Dequeue();
+			teamItem = recycledTroopItemQueue.Dequeue();
 			
-			goodItem.transform.parent = troopList.transform;
+			teamItem.transform.parent = troopList.transform;
 		}
 		else
 		{
 			GameObject itemObj = NGUITools.AddChild( troopList.gameObject, factionBattleTeamItemPrefab );
 			
-			goodItem = itemObj.GetComponent< FactionBattleTeamItem >();
+			teamItem = itemObj.GetComponent< FactionBattleTeamItem >();
 		}
 		
-		teamItemList.Add( goodItem );
+		teamItemList.Add( teamItem );
 		
-		return goodItem;
+		return teamItem;
 	}
 
 	// - [ Recycle ] ---------------------------------------------------------
@@ -361,10 +358,10 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 		FactionBattleUI.RemoveAllPKLogItems();
 		foreach( FactionPKLogData it in currentSitePKLogDatas )
 		{
-			AttackCityProgressItem pklogData = FactionBattleUI.AddPKLogItem( pkLogList );
-			pklogData.transform.localScale = new Vector3(1f, 1f, 1f);
+			AttackCityProgressItem pkLogItem = FactionBattleUI.AddPKLogItem( pkLogList );
+			pkLogItem.transform.localScale = new Vector3(1f, 1f, 1f);
 			
-			pklogData.SetFactionBattleData( it );
+			pkLogItem.SetFactionBattleData( it );
 		}
 
 		pkLogList.Reposition();
@@ -397,7 +394,7 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 	{
 		SoundSystem.Instance.PlayUISFX( sfxClipName.sfx_button_press );
 		if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Join) {
-			if ((int)FactionBattleUI.FBMyInfo.troopState == 0) {
+			if (FactionBattleUI.FBMyInfo.troopState == FactionTroopState.None) {
 				UISystem.ShowDialog (TextManager.GetText ("fb_need_join_battle"));
 				return;
 			}
@@ -481,8 +478,8 @@ public class FactionBattleSiteDetailPage : MonoBehaviour
 		case FBSiteDetailTab.FactionTroop1:
 		case FBSiteDetailTab.FactionTroop2:
 
-			int pageCount2 = CommonTools.ComputePageCount(teamItemSize, teamItemCntPerPage);
-			if( currentTeamIndex < pageCount2 - 1 )
+			int teamPageCount = CommonTools.ComputePageCount(teamItemSize, teamItemCntPerPage);
+			if( currentTeamIndex < teamPageCount - 1 )
 			{
 				currentTeamIndex ++;
 				

@@ -78,8 +78,7 @@ public class FactionBattleTeamApplyItem : MonoBehaviour {
 		Debug.Log(string.Format("FactionTeamApplyAgreeFinish --------------- with code:{0} data:{1}", code, data));
 		
 		if (NetworkManager.CODE_OK == code) {
-			JsonObject team = data["team"] as JsonObject;			
-			FactionBattleUI.RefreshMyInfo(team, true);
+			FactionBattleUI.RefreshMyInfo(data["team"] as JsonObject, true);
 			
 			if (Event_AgreeApply != null) {
 				Event_AgreeApply(System.Convert.ToInt32(sendMsg["applyuid"]));

@@ -190,8 +190,8 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
             applySize = System.Convert.ToInt32(data["applySize"]);
             if (applySize > 0)
             {
-                int maxPageIndex = CommonTools.ComputePageCount(applySize, applyItemCntPerPage);
-                countLabel.text = "" + (currentApplyIndex + 1) + "/" + maxPageIndex;
+                int pageCount = CommonTools.ComputePageCount(applySize, applyItemCntPerPage);
+                countLabel.text = "" + (currentApplyIndex + 1) + "/" + pageCount;
             }
             else
             {
@@ -248,8 +248,8 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
             myPKLogSize = System.Convert.ToInt32(data["logSize"]);
             if (myPKLogSize > 0)
             {
-                int maxPageIndex = CommonTools.ComputePageCount(myPKLogSize, pkLogCntPerPage);
-                countLabel.text = "" + (currentPKLogIndex + 1) + "/" + maxPageIndex;
+                int pageCount = CommonTools.ComputePageCount(myPKLogSize, pkLogCntPerPage);
+                countLabel.text = "" + (currentPKLogIndex + 1) + "/" + pageCount;
             }
             else
             {
@@ -326,8 +326,8 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
 
             case ApplyPageState.Applys:
             {
-                int maxPageIndex = CommonTools.ComputePageCount(applySize, applyItemCntPerPage);
-                if (currentApplyIndex < maxPageIndex - 1)
+                int pageCount = CommonTools.ComputePageCount(applySize, applyItemCntPerPage);
+                if (currentApplyIndex < pageCount - 1)
                 {
                     currentApplyIndex++;
                     NetworkManager.FactionTeamApplyList(currentApplyIndex, FactionTeamApplyListFinish);
@@ -337,8 +337,8 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
 
             case ApplyPageState.MyPKLogs:
             {
-                int maxPageIndex = CommonTools.ComputePageCount(myPKLogSize, pkLogCntPerPage);
-                if (currentPKLogIndex < maxPageIndex - 1)
+                int pageCount = CommonTools.ComputePageCount(myPKLogSize, pkLogCntPerPage);
+                if (currentPKLogIndex < pageCount - 1)
                 {
                     currentPKLogIndex++;
                     NetworkManager.FactionMyTroopPkLogList(currentPKLogIndex, FactionMyTroopPKLogListFinish);

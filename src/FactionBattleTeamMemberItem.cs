@@ -107,8 +107,7 @@ public class FactionBattleTeamMemberItem : MonoBehaviour {
 		
 		if (NetworkManager.CODE_OK == code) {
 			if (System.Convert.ToInt32(data["joinResult"]) == (int)FactionTeamJoinResult.InTeam) {
-				JsonObject teamInfo  = data["teamInfo"] as JsonObject;
-				FactionBattleUI.RefreshMyInfo(teamInfo, false);
+				FactionBattleUI.RefreshMyInfo(data["teamInfo"] as JsonObject, false);
 				FactionBattleUI.FBMyInfo.troopState = FactionTroopState.AtSite;
 				
 				UISystem.ShowDialog(TextManager.GetText("fb_join_team_joined"), string.Empty, ConfirmStyle.Yes, XiaoChanStyle.normal, null, null, string.Empty, string.Empty, true);

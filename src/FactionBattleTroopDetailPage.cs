@@ -85,10 +85,10 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
         soldierDetailItemList.Clear();
         heroDetailItemList.Clear();
 
-        List<Soldier> orginalOrderSoldierList = new List<Soldier>();
-        List<int> orginalOrderSoldierPosList = new List<int>();
-        orginalOrderSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
-        orginalOrderSoldierPosList = GameSystem.ConstructSoldierPosList(troopDatas);
+        List<Soldier> originalOrderSoldierList = new List<Soldier>();
+        List<int> originalOrderSoldierPosList = new List<int>();
+        originalOrderSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
+        originalOrderSoldierPosList = GameSystem.ConstructSoldierPosList(troopDatas);
 
         if (FactionBattleUI.CurrentPhase != FactionBattlePhase.Join)
         {
@@ -97,12 +97,12 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
             fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(tmpSoldierList, (int)SoldierState.AttackCity).ToString();
         }
 
-        for (int i = 0; i < orginalOrderSoldierList.Count; ++i )
+        for (int i = 0; i < originalOrderSoldierList.Count; ++i )
         {
-            Soldier orderSoldier = orginalOrderSoldierList[i];
+            Soldier orderSoldier = originalOrderSoldierList[i];
             if (orderSoldier.AttackCityPreparedSoldierStorage.PopulationCount > 0 || orderSoldier.AttackCityPreparedSoldierStorage.Heros.Count > 0)
             {
-                AddSoldierItem(orderSoldier, orginalOrderSoldierPosList[i]);
+                AddSoldierItem(orderSoldier, originalOrderSoldierPosList[i]);
             }
         }
 
@@ -137,19 +137,19 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
         soldierDetailItem.RepositionChild();
     }
 
-    public void AddHeroItem(Hero hero, UITable parentObj)
+    public void AddHeroItem(Hero hero, UITable parentTable)
     {
         ArmySimpleInfoItem heroDetailItem = null;
         if (recycledHeroItemQueue.Count > 0)
         {
             heroDetailItem = recycledHeroItemQueue.Dequeue();
-            heroDetailItem.transform.parent = parentObj.transform;
+            heroDetailItem.transform.parent = parentTable.transform;
             heroDetailItem.transform.localScale = Vector3.one;
             heroDetailItem.transform.localPosition = Vector3.zero;
         }
         else
         {
-            GameObject obj = NGUITools.AddChild(parentObj.gameObject, enemyArmySubItemPrefab);
+            GameObject obj = NGUITools.AddChild(parentTable.gameObject, enemyArmySubItemPrefab);
             heroDetailItem = obj.GetComponent<ArmySimpleInfoItem>();
         }
 
