@@ -85,10 +85,8 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
         soldierDetailItemList.Clear();
         heroDetailItemList.Clear();
 
-        List<Soldier> originalOrderSoldierList = new List<Soldier>();
-        List<int> originalOrderSoldierPosList = new List<int>();
-        originalOrderSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
-        originalOrderSoldierPosList = GameSystem.ConstructSoldierPosList(troopDatas);
+        List<Soldier> originalOrderSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
+        List<int> originalOrderSoldierPosList = GameSystem.ConstructSoldierPosList(troopDatas);
 
         if (FactionBattleUI.CurrentPhase != FactionBattlePhase.Join)
         {
