@@ -15,7 +15,7 @@ public class FactionBattleMap : MonoBehaviour
     public UISprite battleArrow;
     private const float MAP_ZOOM_IN_STEP_1 = 1.3f;
     private const float MAP_ZOOM_IN_STEP_2 = 0.86f;
-    private const int TERRAINID = 0;
+    private const int EMPTY_TERRAIN_ID = 0;
     private const string PRE_NAMELOCKEY = "faction_1001";
     private const float OFFSET_CITYNAME = -63f;
     public UISprite[] switchButtonSprite;
@@ -129,7 +129,7 @@ public class FactionBattleMap : MonoBehaviour
                         mapCells[i, j].TerrainId = (FactionTerrainID)terrainIds[i, j];
                         mapCells[i, j].landImage.atlas = factionAtlas;
                         mapCells[i, j].terrainImage.atlas = factionAtlas;
-                        if (terrainIds[i, j] == TERRAINID)
+                        if (terrainIds[i, j] == EMPTY_TERRAIN_ID)
                         {
                             mapCells[i, j].terrainImage.spriteName = terrainData.dict[(int)FactionTerrainID.Farm].Image;
                             mapCells[i, j].passTime = terrainData.dict[(int)FactionTerrainID.Farm].PassTime;
@@ -174,11 +174,11 @@ public class FactionBattleMap : MonoBehaviour
                         else if (mapCells[i, j].TerrainId == FactionTerrainID.Lake)
                         {
                             GetRiverFlag(i, j);
-                            int roadType = GetRoadType(i, j);
-                            SetRiverType(true, roadType, i, j);
-                            if (roadType != (int)RiverType.CornerOut_Right && roadType != (int)RiverType.CornerOut_Left && roadType != (int)RiverType.CornerInner_Left && roadType != (int)RiverType.CornerInner_Right)
+                            int riverType = GetRoadType(i, j);
+                            SetRiverType(true, riverType, i, j);
+                            if (riverType != (int)RiverType.CornerOut_Right && riverType != (int)RiverType.CornerOut_Left && riverType != (int)RiverType.CornerInner_Left && riverType != (int)RiverType.CornerInner_Right)
                             {
-                                RotateRiverSprite(true, roadType, i, j);
+                                RotateRiverSprite(true, riverType, i, j);
                             }
                         }
                         else if (mapCells[i, j].TerrainId == FactionTerrainID.SmallCity)
@@ -1072,9 +1072,9 @@ public class FactionBattleMap : MonoBehaviour
     /// <summary>
     /// 设置攻击箭头的位置和角度
     /// </summary>
-    public void SetAttackArrowRotation(Vector3 mPosition, Vector3 mDirection, float rotateAngle)
+    public void SetAttackArrowRotation(Vector3 position, Vector3 direction, float rotateAngle)
     {
-        battleArrow.transform.position = mPosition;
+        battleArrow.transform.position = position;
         battleArrow.transform.eulerAngles = -Vector3.right;
         if (FactionBattleUI.FBMyInfo.sitePosX < FactionBattleUI.FBMyInfo.lastSitePosX) {
             rotateAngle = -rotateAngle;
@@ -1120,9 +1120,9 @@ public class FactionBattleMap : MonoBehaviour
     /// </summary>
     public void SetBattleArrow(int lastSitePosX, int lastSitePosY, int sitePosX, int sitePosY)
     {
-        Vector3 finalPosition = GetMapCellPosition(lastSitePosX, lastSitePosY, true);
-        Vector3 beginningPosition = GetMapCellPosition(sitePosX, sitePosY, true);
-        float distance = Vector3.Distance(finalPosition, beginningPosition);
+        Vector3 beginningPosition = GetMapCellPosition(lastSitePosX, lastSitePosY, true);
+        Vector3 finalPosition = GetMapCellPosition(sitePosX, sitePosY, true);
+        float distance = Vector3.Distance(beginningPosition, finalPosition);
         float attackArrowWidth = distance * 2 / 3;
         battleArrow.width = (int)attackArrowWidth;
     }
@@ -1488,8 +1488,8 @@ public class FactionBattleMap : MonoBehaviour
             int siteId = cell.row * 100 + cell.column;
             if (FactionBattleUI.instance.Sites.ContainsKey(siteId))
             {
-                FactionBattleSite mSite = FactionBattleUI.instance.Sites[siteId];
-                if (FactionBattleUI.FBMyInfo.factionId == mSite.factionId || mSite.factionId == FactionID.None)
+                FactionBattleSite site = FactionBattleUI.instance.Sites[siteId];
+                if (FactionBattleUI.FBMyInfo.factionId == site.factionId || site.factionId == FactionID.None)
                 {
                     ShowTipArrow(cell.row, cell.column, "rank_07", true);
                 }
@@ -1567,9 +1567,9 @@ public class FactionBattleMap : MonoBehaviour
                 FactionBattleMapCell cell = cityList[i] as FactionBattleMapCell;
                 if (FactionBattleUI.instance.Sites.ContainsKey(cell.row * 100 + cell.column))
                 {
-                    FactionBattleSite mSite = FactionBattleUI.instance.Sites[cell.row * 100 + cell.column];
+                    FactionBattleSite site = FactionBattleUI.instance.Sites[cell.row * 100 + cell.column];
                     cell.cityNameLabel.color = Color.white;
-                    cell.cityNameLabel.text = string.Format("[00CCFF]{0}[-] [000000]:[-] [CD0000]{1}[-]", mSite.troopNum1, mSite.troopNum2);
+                    cell.cityNameLabel.text = string.Format("[00CCFF]{0}[-] [000000]:[-] [CD0000]{1}[-]", site.troopNum1, site.troopNum2);
                 }
             }
             isDisplaySoldier = true;
@@ -1655,8 +1655,8 @@ public class FactionBattleMap : MonoBehaviour
         {
             if (FactionBattleUI.instance.Sites.ContainsKey(row * 100 + column))
             {
-                FactionBattleSite mSite = FactionBattleUI.instance.Sites[row * 100 + column];
-                if (mSite.isPK)
+                FactionBattleSite site = FactionBattleUI.instance.Sites[row * 100 + column];
+                if (site.isPK)
                 {
                     Transform swordVFX = mapCells[row, column].transform.Find("swordVFX");
                     swordVFX.gameObject.SetActive(true);
@@ -1685,8 +1685,8 @@ public class FactionBattleMap : MonoBehaviour
                 FactionBattleMapCell cell = cityList[i] as FactionBattleMapCell;
                 if (FactionBattleUI.instance.Sites.ContainsKey(cell.row * 100 + cell.column))
                 {
-                    FactionBattleSite mSite = FactionBattleUI.instance.Sites[cell.row * 100 + cell.column];
-                    if (mSite.isPK)
+                    FactionBattleSite site = FactionBattleUI.instance.Sites[cell.row * 100 + cell.column];
+                    if (site.isPK)
                     {
                         if (cell.transform.position.y >= 0.530f || cell.transform.position.y <= -0.720f) {
                             HideSingleVFX(cell.row, cell.column);

@@ -81,15 +81,15 @@ public class FactionBattleMapCell : MonoBehaviour
 		{
 			if (UISystem.Instance.factionBattleUI.FctBattleMap.GetCityFromList(row, column) == true)
 			{
-				int now = FactionBattleUI.FBMyInfo.sitePosX * 100 + FactionBattleUI.FBMyInfo.sitePosY;
-				int to = row * 100 + column;
+				int originClientID = FactionBattleUI.FBMyInfo.sitePosX * 100 + FactionBattleUI.FBMyInfo.sitePosY;
+				int targetClientID = row * 100 + column;
 				
 				FactionBattleUI.instance.FctBattleMap.ResetList();
 				FactionBattleUI.instance.FctBattleMap.GetRoute(FactionBattleUI.FBMyInfo.sitePosX,
 					FactionBattleUI.FBMyInfo.sitePosY, row, column, 0, true);
 				
 				ArrayList route = FactionBattleUI.instance.FctBattleMap.GetRouteArraylist();
-				NetworkManager.FactionTeamMove(now, to, route, FactionTeamMoveCallBack);
+				NetworkManager.FactionTeamMove(originClientID, targetClientID, route, FactionTeamMoveCallBack);
 			}
 		}
 	}
@@ -176,9 +176,9 @@ public class FactionBattleMapCell : MonoBehaviour
         }
 	}
 	
-	public void SetRoadSprite(bool isTerrainSprite, int rType, int aroundType)
+	public void SetRoadSprite(bool isTerrainSprite, int roadType, int aroundType)
 	{
-            if (rType == (int)RoadType.HorizontalStraight)
+            if (roadType == (int)RoadType.HorizontalStraight)
             {
             	if (isTerrainSprite)
 	            {
@@ -217,7 +217,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if (rType == (int)RoadType.VerticalStraight)
+            else if (roadType == (int)RoadType.VerticalStraight)
             {
                 if (isTerrainSprite)
                 {
@@ -246,7 +246,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == (int)RoadType.RightOutCorner || rType == (int)RoadType.LeftOutCorne || rType == (int)RoadType.LeftInnerCorner || rType == (int)RoadType.RightInnerCorner)
+            else if(roadType == (int)RoadType.RightOutCorner || roadType == (int)RoadType.LeftOutCorne || roadType == (int)RoadType.LeftInnerCorner || roadType == (int)RoadType.RightInnerCorner)
             {
                 if (isTerrainSprite)
                 {
@@ -271,7 +271,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == (int)RoadType.T_Up || rType == (int)RoadType.T_Right || rType == (int)RoadType.T_Left || rType == (int)RoadType.T_Down)
+            else if(roadType == (int)RoadType.T_Up || roadType == (int)RoadType.T_Right || roadType == (int)RoadType.T_Left || roadType == (int)RoadType.T_Down)
             {
                 if (isTerrainSprite)
                 {
@@ -296,7 +296,7 @@ public class FactionBattleMapCell : MonoBehaviour
                     }
                 }
             }
-            else if(rType == (int)RoadType.Cross)
+            else if(roadType == (int)RoadType.Cross)
             {
                 if (TerrainId == FactionTerrainID.Road || aroundType == 0)
                 {
