@@ -33,9 +33,9 @@ public class FactionBattlePKLog
         myTroopPKLogDatas.Clear();
         // The lists are emptied but the site keys stay, so lists handed out earlier remain the
         // live ones.
-        foreach(List<FactionPKLogData> pkLogData in sitePKLogDatas.Values)
+        foreach(List<FactionPKLogData> pkLogDatas in sitePKLogDatas.Values)
         {
-            pkLogData.Clear();
+            pkLogDatas.Clear();
         }
     }
 }

@@ -111,13 +111,13 @@ public class FactionBattleShopUI : BaseUI
 
 				FactionBattleShopItem fbShopItem = goodItem.GetComponent<FactionBattleShopItem>();
 
-				var tID = Convert.ToInt32(item["ID"]);
-				var tItemID = Convert.ToInt32(item["ItemID"]);
-				var tPrice = Convert.ToInt32(item["Price"]);
-				var tNum = Convert.ToInt32(item["Num"]);
-				ItemType tType = (ItemType)Convert.ToInt32(item["Type"]);
+				var id = Convert.ToInt32(item["ID"]);
+				var itemId = Convert.ToInt32(item["ItemID"]);
+				var price = Convert.ToInt32(item["Price"]);
+				var num = Convert.ToInt32(item["Num"]);
+				ItemType type = (ItemType)Convert.ToInt32(item["Type"]);
 
-				fbShopItem.Init( tNum, tItemID, tPrice, tID, tType );
+				fbShopItem.Init( num, itemId, price, id, type );
 			}
 		}
 	}

@@ -64,12 +64,12 @@ public class FactionBattleTeamApplyItem : MonoBehaviour {
 		int code = System.Convert.ToInt32(data["code"]);	
 		Debug.Log(string.Format("FactionTroopDetailFinish --------------- with code:{0} data:{1}", code, data));
 		if (NetworkManager.CODE_OK == code) {
-			bool showAddButton = false;
+			bool showChat = false;
 			if (!isApplyItem) {
-				showAddButton = true;
+				showChat = true;
 			}
 			JsonArray troop = data["troop"] as JsonArray;
-			UISystem.Instance.factionBattleUI.troopDetailPage.Show(uid, serverId, troop, playerName, headIconItem.HeadIconId, power, showAddButton);
+			UISystem.Instance.factionBattleUI.troopDetailPage.Show(uid, serverId, troop, playerName, headIconItem.HeadIconId, power, showChat);
 		}
 	}
 	

@@ -200,19 +200,19 @@ public class FactionBattleTeamApplyPage : MonoBehaviour
 
             JsonArray applyList = data["data"] as JsonArray;
 
-            foreach (JsonObject applyItem in applyList)
+            foreach (JsonObject applyData in applyList)
             {
                 FactionBattleTeamApplyItem teamApplyItem = AddFactionBattleItem();
 
                 teamApplyItem.ShowAgree(true);
                 teamApplyItem.Event_AgreeApply = null;
 
-                teamApplyItem.uid = System.Convert.ToInt32(applyItem["uid"]);
-                teamApplyItem.headIconItem.HeadIconId = System.Convert.ToInt32(applyItem["icon"]);
-                teamApplyItem.serverId = System.Convert.ToInt32(applyItem["serverid"]);//int32
-                teamApplyItem.playerName = applyItem["nick"].ToString();
+                teamApplyItem.uid = System.Convert.ToInt32(applyData["uid"]);
+                teamApplyItem.headIconItem.HeadIconId = System.Convert.ToInt32(applyData["icon"]);
+                teamApplyItem.serverId = System.Convert.ToInt32(applyData["serverid"]);//int32
+                teamApplyItem.playerName = applyData["nick"].ToString();
                 teamApplyItem.playerNameLabel.text = ""+teamApplyItem.serverId + TextManager.GetText("server_short") + " " + teamApplyItem.playerName;
-                teamApplyItem.power = System.Convert.ToInt32(applyItem["power"]);
+                teamApplyItem.power = System.Convert.ToInt32(applyData["power"]);
                 teamApplyItem.headMask.SetActive(false);
 
                 if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Join)

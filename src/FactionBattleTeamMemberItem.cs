@@ -91,13 +91,13 @@ public class FactionBattleTeamMemberItem : MonoBehaviour {
 		int code = System.Convert.ToInt32(data["code"]);	
 		Debug.Log(string.Format("FactionTroopDetailFinish --------------- with code:{0} data:{1}", code, data));
 		if (NetworkManager.CODE_OK == code) {
-			bool showAddButton = false;
+			bool showChat = false;
 			if (factionBattleTeamItem.TeamData.id == FactionBattleUI.FBMyInfo.teamId
 				&& factionBattleTeamItem.TeamData.members[memberIndex].uid != Player.UID) {
-				showAddButton = true;
+				showChat = true;
 			}
 			JsonArray troop = data["troop"] as JsonArray;
-			UISystem.Instance.factionBattleUI.troopDetailPage.Show(factionBattleTeamItem.TeamData.members[memberIndex].uid, factionBattleTeamItem.TeamData.members[memberIndex].serverid, troop, playerNameLabel.text, playerHeadIconItem.HeadIconId, factionBattleTeamItem.TeamData.members[memberIndex].power, showAddButton);
+			UISystem.Instance.factionBattleUI.troopDetailPage.Show(factionBattleTeamItem.TeamData.members[memberIndex].uid, factionBattleTeamItem.TeamData.members[memberIndex].serverid, troop, playerNameLabel.text, playerHeadIconItem.HeadIconId, factionBattleTeamItem.TeamData.members[memberIndex].power, showChat);
 		}
 	}
 	

@@ -90,9 +90,7 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
 
         if (FactionBattleUI.CurrentPhase != FactionBattlePhase.Join)
         {
-            List<Soldier> tmpSoldierList = GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity);
-
-            fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(tmpSoldierList, (int)SoldierState.AttackCity).ToString();
+            fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity), (int)SoldierState.AttackCity).ToString();
         }
 
         for (int i = 0; i < originalOrderSoldierList.Count; ++i )

@@ -182,7 +182,7 @@ public class FactionBattleUI : BaseUI
 	private static Queue<FactionBattleChapterItem> recycledChapterItemQueue = new Queue<FactionBattleChapterItem>();
 
 	//join battle confirm info
-	private int confirmJoinBattleId = 0;
+	private int confirmJoinFactionId = 0;
 
 	public FactionBattleData CurrentFBData {
 		get { return currentFBData; }
@@ -211,7 +211,7 @@ public class FactionBattleUI : BaseUI
 
 		fbMyInfo = NGUITools.AddChild(FctBattleMap.mapScaleHelper2.gameObject, fbMyInfoPrefab).GetComponent<FactionBattleMyInfo>();
 		myInfoItem = fbMyInfo.transform.Find("MyInfoItem").gameObject;
-		myInfoItemSprite = fbMyInfo.transform.Find("MyInfoItem/Actor").GetComponent<UISprite>(); ;
+		myInfoItemSprite = fbMyInfo.transform.Find("MyInfoItem/Actor").GetComponent<UISprite>();
 
 		ShowMyInfo(false);
 		Event_QuitQueue+=HandleThisQuitQueue;
@@ -467,7 +467,7 @@ public class FactionBattleUI : BaseUI
 			                    string.Empty, 
 			                    ConfirmStyle.YesNo, XiaoChanStyle.normal, 
 			                    JoinBattleConfirmCallback, null, string.Empty, string.Empty, true);
-			confirmJoinBattleId = 1;
+			confirmJoinFactionId = (int)FactionID.Faction1;
 		}
 	}
 
@@ -483,14 +483,14 @@ public class FactionBattleUI : BaseUI
 			                    string.Empty, 
 			                    ConfirmStyle.YesNo, XiaoChanStyle.normal, 
 			                    JoinBattleConfirmCallback, null, string.Empty, string.Empty, true);
-			confirmJoinBattleId = 2;
+			confirmJoinFactionId = (int)FactionID.Faction2;
 		}
 	}
 
 	public void JoinBattleConfirmCallback(bool result)
 	{
 		if(result) {
-			JoinBattle(confirmJoinBattleId);
+			JoinBattle(confirmJoinFactionId);
 		}
 	}
 
@@ -655,8 +655,7 @@ public class FactionBattleUI : BaseUI
 
 				if(FBMyInfo.troopState != FactionTroopState.PK) {
 					if(troopInfoMine.ContainsKey("troopInfo")) {
-						JsonObject myTroopInfoData = troopInfoMine ["troopInfo"] as JsonObject;
-						RefreshMyInfo(myTroopInfoData);
+						RefreshMyInfo(troopInfoMine ["troopInfo"] as JsonObject);
 					}
 
 				} else {
@@ -680,8 +679,7 @@ public class FactionBattleUI : BaseUI
 		if(FBMyInfo.troopState == FactionTroopState.Moving) {
 			instance.arrivePromptLabel.gameObject.SetActive(true);
 			FactionMapCellData fmcd = DataManager.GetFactionMapCellData(FBMyInfo.siteID / 100, FBMyInfo.siteID % 100);
-			string cityName = fmcd.NameLocKey;
-			instance.arrivePromptLabel.text = string.Format("{0}{1}{2}{3}", FBMyInfo.hourArrive, TextManager.GetText("hour"), TextManager.GetText("arrive"), TextManager.GetText(cityName));
+			instance.arrivePromptLabel.text = string.Format("{0}{1}{2}{3}", FBMyInfo.hourArrive, TextManager.GetText("hour"), TextManager.GetText("arrive"), TextManager.GetText(fmcd.NameLocKey));
 		} else {
 			instance.arrivePromptLabel.gameObject.SetActive(false);
 		}
@@ -906,8 +904,7 @@ public class FactionBattleUI : BaseUI
 		int code = Convert.ToInt32(data ["code"]);
 		Debug.Log(string.Format("AcRankDataFinish --------------- with code:{0} data:{1}", code, data));
 		if(NetworkManager.CODE_OK == code) {
-			JsonObject reward = data ["reward"] as JsonObject;
-			UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ReceiveItems(reward, false, false), false, string.Empty, null, null);
+			UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ReceiveItems(data ["reward"] as JsonObject, false, false), false, string.Empty, null, null);
 
 			selfRankData.rewardIsRecv = true;
 			RefreshRankRewardGainButton();
@@ -940,11 +937,11 @@ public class FactionBattleUI : BaseUI
 			myInfoItem.SetActive(false);
 	}
 
-	public void RefreshHorsePosition(Vector3 pos, bool isFirstTimeEnter = false, Transform t = null)
+	public void RefreshHorsePosition(Vector3 pos, bool isFirstTimeEnter = false, Transform parent = null)
 	{
 		ShowMyInfo(true);
-		if(isFirstTimeEnter && t != null) {
-			myInfoItem.transform.parent = t;
+		if(isFirstTimeEnter && parent != null) {
+			myInfoItem.transform.parent = parent;
 			myInfoItem.transform.localPosition = Vector3.zero;
 		} else if(FBMyInfo.lastSitePosX == FBMyInfo.sitePosX && FBMyInfo.lastSitePosY == FBMyInfo.sitePosY) {
 			myInfoItem.transform.parent = FBMyInfo.transform;

@@ -184,12 +184,12 @@ public class WorldChatUI : BaseUI
 		
         SetToPageHideState();
 
-        Event_QuitQueue += (BaseUI a) =>
+        Event_QuitQueue += (BaseUI page) =>
         {
             SetToPageHideState();
         };
 
-        UISystem.Instance.cityUI.Event_EnterQueue += (BaseUI a) =>
+        UISystem.Instance.cityUI.Event_EnterQueue += (BaseUI page) =>
         {
             if (mIsShow)
             {
@@ -277,9 +277,9 @@ public class WorldChatUI : BaseUI
         ShowPrivateChatRedPoint(!privateChatButton.Press);
     }
 
-    public void ShowPrivateChatRedPoint(bool flag)
+    public void ShowPrivateChatRedPoint(bool show)
     {
-        privateChatRedPointSprite.gameObject.SetActive(flag);
+        privateChatRedPointSprite.gameObject.SetActive(show);
     }
 
     public void MarkPrivateChatReadTime()
@@ -479,10 +479,10 @@ public class WorldChatUI : BaseUI
     {
         Bounds nowBounds = chatScrollView.bounds;
         Vector4 finalRegion = chatScrollView.panel.finalClipRegion;
-        float nowMinY = nowBounds.min.y;
-        float maxY = finalRegion.y - finalRegion.w / 2.0f;
+        float contentMinY = nowBounds.min.y;
+        float clipMinY = finalRegion.y - finalRegion.w / 2.0f;
 
-        mNeedTurnToBottom |= (nowMinY + 10f) > maxY;
+        mNeedTurnToBottom |= (contentMinY + 10f) > clipMinY;
         mNeedTurnToBottom = mNeedTurnToBottom || (!chatScrollView.shouldMoveVertically);
 
         int countDis = mUsedWorldChatItemList.Count - whichList.Count;
