@@ -5,7 +5,7 @@ public class AttackCityProgressData{
 	public int roundId;
 	public int pkLogId;
 	public string	attackerName;
-	public string	defencerName;
+	public string	defenderName;
 	public int atkDeadCount;
 	public int defDeadCount;
 	public int atkPower;
@@ -18,7 +18,7 @@ public class AttackCityProgressData{
 public class AttackCityProgressItem : MonoBehaviour {
 
 	private int roundId = 0;
-	private int atkIsWin = 0;
+	private int atkResult = 0;
 
 	private AttackCityProgressData attackCityProgressData;
 	private FactionPKLogData factionPKLogData;
@@ -57,35 +57,35 @@ public class AttackCityProgressItem : MonoBehaviour {
 		attackCityProgressData = pProgressData;
 		factionPKLogData = null;
 		attackerNameLabel.text = pProgressData.attackerName;
-		defencerNameLabel.text = pProgressData.defencerName;
-		atkIsWin = (pProgressData.atkIsWin == true) ? 1 : -1;
+		defencerNameLabel.text = pProgressData.defenderName;
+		atkResult = (pProgressData.atkIsWin == true) ? 1 : -1;
 		ShowResult();
 	}
 
 	public void SetFactionBattleData(FactionPKLogData pPKLogData){
 		attackCityProgressData = null;
 		factionPKLogData = pPKLogData;
-		if( pPKLogData.atkSide == 1 ){
+		if( pPKLogData.atkSide == (int)FactionID.Faction1 ){
 			attackerNameLabel.text = pPKLogData.nick1;
 			defencerNameLabel.text = pPKLogData.nick2;
 		} else {
 			attackerNameLabel.text = pPKLogData.nick2;
 			defencerNameLabel.text = pPKLogData.nick1;
 		}
-		atkIsWin = pPKLogData.winner;
+		atkResult = pPKLogData.winner;
 		ShowResult();
 	}
 	
 	public void ShowResult(){
 		if( (factionPKLogData != null) || (attackCityProgressData.needShowResult == true) ){
-			if( atkIsWin == 1 ){
+			if( atkResult == 1 ){
 				attackWin.SetActive(true);
 				attackTie.SetActive(false);
 				attackFail.SetActive(false);
 				defenceWin.SetActive(false);
 				defenceTie.SetActive(false);
 				defenceFail.SetActive(true);
-			} else if( atkIsWin == -1 ){
+			} else if( atkResult == -1 ){
 				attackWin.SetActive(false);
 				attackTie.SetActive(false);
 				attackFail.SetActive(true);

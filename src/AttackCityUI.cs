@@ -90,7 +90,7 @@ public class AttackCityUI : BaseUI
 			progress.roundId = Convert.ToInt32(log["roundId"]);
 			progress.pkLogId = Convert.ToInt32(log["pkLogId"]);
 			progress.attackerName = log["atk"].ToString();
-			progress.defencerName = log["def"].ToString();
+			progress.defenderName = log["def"].ToString();
 			progress.atkDeadCount = Convert.ToInt32(log["atkDead"]);
 			progress.defDeadCount = Convert.ToInt32(log["defDead"]);
 			progress.atkPower = Convert.ToInt32(log["atkPower"]);

@@ -37,28 +37,28 @@ public class CondiEquipmentProducer {
 	public void TakeEquipment( Resource equipment ){
 		if( equipment.ResourceData.ConsumeResourceList.Count <= 0 )return;
 
-		EquipmentToEquipmentCount e2e = new EquipmentToEquipmentCount();
-		e2e.equipmentId = equipment.Id;
-		e2e.condiProducedCount = 0;
-		e2e.ownedCount = equipment.ResourceCount;
-		condiEquipmentList.Add(e2e);
+		EquipmentToEquipmentCount equipmentCount = new EquipmentToEquipmentCount();
+		equipmentCount.equipmentId = equipment.Id;
+		equipmentCount.condiProducedCount = 0;
+		equipmentCount.ownedCount = equipment.ResourceCount;
+		condiEquipmentList.Add(equipmentCount);
 
 		for( int i = 0, max = equipment.ResourceData.ConsumeResourceList.Count; i < max; i++ ){
-			ResourceId r = (ResourceId)equipment.ResourceData.ConsumeResourceList[i].d1;
-			int r2r = equipment.ResourceData.ConsumeResourceList[i].d2;
+			ResourceId resourceId = (ResourceId)equipment.ResourceData.ConsumeResourceList[i].d1;
+			int rate = equipment.ResourceData.ConsumeResourceList[i].d2;
 			bool found = false;
 			for( int x = 0; x < consumingResourceList.Count; x++ ){
-				if( r == consumingResourceList[x].resourceId ){
-					consumingResourceList[x].rate += r2r;
+				if( resourceId == consumingResourceList[x].resourceId ){
+					consumingResourceList[x].rate += rate;
 					found = true;
 					break;
 				}
 			}
 			if( !found ){
-				ResourceToResourceRate r2rr = new ResourceToResourceRate();
-				r2rr.rate = r2r;
-				r2rr.resourceId = r;
-				consumingResourceList.Add(r2rr);
+				ResourceToResourceRate resourceRate = new ResourceToResourceRate();
+				resourceRate.rate = rate;
+				resourceRate.resourceId = resourceId;
+				consumingResourceList.Add(resourceRate);
 			}
 		}
 	}

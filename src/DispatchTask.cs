@@ -172,26 +172,26 @@ public class SingleAttackCitySoldierDispatchTask : SingleBaseDispatchTask
 	public override void Run()
 	{
 		List<SetPreTroopData> troops = new List<SetPreTroopData>();
-		foreach (var soldierIdToStorage in GameSystem.Soldiers)
+		foreach (var soldierIdToSoldier in GameSystem.Soldiers)
 		{
 			SetPreTroopData troopData = new SetPreTroopData();
-			troopData.sid = Convert.ToInt32(soldierIdToStorage.Key);
-			troopData.num = GameSystem.Soldiers[soldierIdToStorage.Key].AttackCityPreparedSoldierStorage.PopulationCount;
-			if (GameSystem.newAttackCityPkSoldiers.ContainsKey(soldierIdToStorage.Key))
+			troopData.sid = Convert.ToInt32(soldierIdToSoldier.Key);
+			troopData.num = GameSystem.Soldiers[soldierIdToSoldier.Key].AttackCityPreparedSoldierStorage.PopulationCount;
+			if (GameSystem.newAttackCityPkSoldiers.ContainsKey(soldierIdToSoldier.Key))
 			{
-				troopData.pos = GameSystem.newAttackCityPkSoldiers[soldierIdToStorage.Key];
+				troopData.pos = GameSystem.newAttackCityPkSoldiers[soldierIdToSoldier.Key];
 			}
 			else
 			{
 				troopData.pos = 0;
 			}
-			if (mAttackCityPrepareSoldierToHeros.ContainsKey(soldierIdToStorage.Key))
+			if (mAttackCityPrepareSoldierToHeros.ContainsKey(soldierIdToSoldier.Key))
 			{
-				troopData.heros.AddRange(mAttackCityPrepareSoldierToHeros[soldierIdToStorage.Key]);
+				troopData.heros.AddRange(mAttackCityPrepareSoldierToHeros[soldierIdToSoldier.Key]);
 			}
 			else
 			{
-				troopData.heros.AddRange(soldierIdToStorage.Value.AttackCityPreparedSoldierStorage.Heros);
+				troopData.heros.AddRange(soldierIdToSoldier.Value.AttackCityPreparedSoldierStorage.Heros);
 			}
 			if(troopData.heros != null)
 			{

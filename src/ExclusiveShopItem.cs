@@ -106,9 +106,9 @@ public class ExclusiveShopItem : MonoBehaviour
         {
             UISystem.ShowDialog(string.Format(LocalizationTool.GetText("not_enough_buy_count"), Player.TraderResetCost), null,
                 ConfirmStyle.YesNo, XiaoChanStyle.naughty,
-                (flag) =>
+                (result) =>
                 {
-                    if (flag)
+                    if (result)
                     {
                         UISystem.Instance.exclusiveShopUI.ResetBuyCountOnClick();
                     }

@@ -67,7 +67,7 @@ public class ParticleToParentSpace: MonoBehaviour
             clipY1 = mPanel.worldCorners[0].y;
             clipY2 = mPanel.worldCorners[2].y;
 
-            isNeedToClip = true && enableClipToParentPanel;
+            isNeedToClip = enableClipToParentPanel;
         }
     }
 

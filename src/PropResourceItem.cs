@@ -159,9 +159,9 @@ public class PropResourceItem : MonoBehaviour
         }
     }
     
-    void ConfirmCallback(bool flag)
+    void ConfirmCallback(bool result)
     {
-        if (flag && Resource != null)
+        if (result && Resource != null)
         {
             Resource.DoEffect();
         }

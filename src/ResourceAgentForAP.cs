@@ -10,7 +10,7 @@ public class ResourceAgentForAP : Resource
         
     }
     
-    #region implemet Resource
+    #region implement Resource
     public override ResourceId Id
     {
         get

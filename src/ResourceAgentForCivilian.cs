@@ -8,7 +8,7 @@ public class ResourceAgentForCivilian : Resource
         mSpriteName = string.Format("resource_{0}",System.Convert.ToInt32(ResourceId.Civilian));
     }
 
-    #region implemet Resource
+    #region implement Resource
     public override ResourceId Id
     {
         get

@@ -22,17 +22,17 @@ public class ResourceAgentForSoldier : Resource
         mResourceData.ID = System.Convert.ToInt32(mSoldier.Id) + 70000; 
         mResourceData.Image = mSoldier.SpriteNameText;
 
-        int qua = System.Convert.ToInt32(mSoldier.Id) / 1000;
-        if (qua > 3)
+        int quality = System.Convert.ToInt32(mSoldier.Id) / 1000;
+        if (quality > 3)
         {
-            qua = 3;
+            quality = 3;
         }
-        if (qua < 1)
+        if (quality < 1)
         {
-            qua = 1;
+            quality = 1;
         }
         
-        mResourceData.Quality = qua;
+        mResourceData.Quality = quality;
         mResourceData.ResourceRank = 0;
         mResourceData.ResourceType = (int)ResourceType.Soldier;
         mResourceData.StoreHouseIndex = 0;
@@ -50,7 +50,7 @@ public class ResourceAgentForSoldier : Resource
         }
     }
 
-    #region implemet Resource
+    #region implement Resource
     public override ResourceId Id
     {
         get

@@ -136,17 +136,17 @@ public class SceneManager : MonoBehaviour
         }
     }
 
-    private IEnumerator LoadOneScene(string name)
+    private IEnumerator LoadOneScene(string sceneName)
     {
         totalLoadedSceneCount += 1;
-        AsyncOperation async = Application.LoadLevelAdditiveAsync(name);
+        AsyncOperation async = Application.LoadLevelAdditiveAsync(sceneName);
         this.loadingPool.Add(async);
-        yield return async; ;
+        yield return async;
     }
 
     bool IsAllSceneLoaded()
     {
-        bool loadStatus = true; ;
+        bool loadStatus = true;
         int currentLoadedCount = 0;
 
         foreach (AsyncOperation op in loadingPool)
@@ -167,7 +167,7 @@ public class SceneManager : MonoBehaviour
     {
         Debug.Log("开始合并场景");
         GameObject[] allObjects = GameObject.FindObjectsOfType<GameObject>();
-        int ct = 0;
+        int mergedCameraCount = 0;
         foreach (GameObject gb in allObjects)
         {
             if (gb != null && gb.name.Equals(this.uiSystem.name))
@@ -209,9 +209,9 @@ public class SceneManager : MonoBehaviour
 
                     GameObject.DestroyImmediate(NGUITools.GetRoot(gb));
 
-                    if (++ct > 2)
+                    if (++mergedCameraCount > 2)
                     {
-                        ct = 0;
+                        mergedCameraCount = 0;
                         yield return 0;
                     }
                 }

@@ -132,29 +132,29 @@ namespace SLGSanGuo.DataClass
                 // fails on Split.
                 var resourceIds = UnlockResource.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockResourceArray = new int[resourceIds.Length];
-                var index1 = 0;
+                var resourceIndex = 0;
                 foreach (var v in resourceIds)
                 {
-                    UnlockResourceArray[index1] = Convert.ToInt32(v);
-                    ++index1;
+                    UnlockResourceArray[resourceIndex] = Convert.ToInt32(v);
+                    ++resourceIndex;
                 }
 
                 var soldierIds = UnlockSoldier.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockSoldierArray = new int[soldierIds.Length];
-                var index2 = 0;
+                var soldierIndex = 0;
                 foreach (var v in soldierIds)
                 {
-                    UnlockSoldierArray[index2] = Convert.ToInt32(v);
-                    ++index2;
+                    UnlockSoldierArray[soldierIndex] = Convert.ToInt32(v);
+                    ++soldierIndex;
                 }
 
                 var buildingIds = UnlockBuilding.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 UnlockBuildingArray = new int[buildingIds.Length];
-                var index3 = 0;
+                var buildingIndex = 0;
                 foreach (var v in buildingIds)
                 {
-                    UnlockBuildingArray[index3] = Convert.ToInt32(v);
-                    ++index3;
+                    UnlockBuildingArray[buildingIndex] = Convert.ToInt32(v);
+                    ++buildingIndex;
                 }
             }
         }

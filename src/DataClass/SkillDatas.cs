@@ -44,20 +44,20 @@ namespace SLGSanGuo.DataClass
                 // and a null one fails on Split.
                 var soldierIds = v.SoldierRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 v.SoldierRestrictionArray = new int[soldierIds.Length];
-                var index1 = 0;
-                foreach (var vv in soldierIds)
+                var soldierIndex = 0;
+                foreach (var soldierId in soldierIds)
                 {
-                    v.SoldierRestrictionArray[index1] = Convert.ToInt32(vv);
-                    ++index1;
+                    v.SoldierRestrictionArray[soldierIndex] = Convert.ToInt32(soldierId);
+                    ++soldierIndex;
                 }
 
                 var buildingIds = v.BuildingRestriction.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 v.BuildingRestrictionArray = new int[buildingIds.Length];
-                var index2 = 0;
-                foreach (var vv in buildingIds)
+                var buildingIndex = 0;
+                foreach (var buildingId in buildingIds)
                 {
-                    v.BuildingRestrictionArray[index2] = Convert.ToInt32(vv);
-                    ++index2;
+                    v.BuildingRestrictionArray[buildingIndex] = Convert.ToInt32(buildingId);
+                    ++buildingIndex;
                 }
             }
         }
