@@ -19,8 +19,19 @@ public class ResourceAgentForSoldier : Resource
         };
         mResourceData = new ResourceData();
         mResourceData.CityLevel = 0;
-        mResourceData.ID = System.Convert.ToInt32(mSoldier.Id) + 70000; 
+        RefreshIdAndQuality();
         mResourceData.Image = mSoldier.SpriteNameText;
+        mResourceData.ResourceRank = 0;
+        mResourceData.ResourceType = (int)ResourceType.Soldier;
+        mResourceData.StoreHouseIndex = 0;
+    }
+
+    /// <summary>
+    /// The resource data's id and quality follow the soldier's id.
+    /// </summary>
+    void RefreshIdAndQuality()
+    {
+        mResourceData.ID = System.Convert.ToInt32(mSoldier.Id) + 70000; 
 
         int quality = System.Convert.ToInt32(mSoldier.Id) / 1000;
         if (quality > 3)
@@ -33,9 +44,6 @@ public class ResourceAgentForSoldier : Resource
         }
         
         mResourceData.Quality = quality;
-        mResourceData.ResourceRank = 0;
-        mResourceData.ResourceType = (int)ResourceType.Soldier;
-        mResourceData.StoreHouseIndex = 0;
     }
 
     public SLGSanGuo.Data.Soldier Soldier
@@ -60,8 +68,7 @@ public class ResourceAgentForSoldier : Resource
         set
         {
             mSoldier.Id = (SLGSanGuo.Data.SoldierId)(System.Convert.ToInt32(value) - 70000);
-            mResourceData.ID = System.Convert.ToInt32(value);
-            mResourceData.Quality = System.Math.Min(System.Math.Max(System.Convert.ToInt32(mSoldier.Id) / 1000, 1), 3);
+            RefreshIdAndQuality();
         }
     }
 
