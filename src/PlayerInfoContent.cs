@@ -59,7 +59,6 @@ public class PlayerInfoContent : MonoBehaviour
     public void UpdateApInfo()
     {
         apInfoLabel.text = string.Format("{0}/{1}", Player.AP.ToString(), Player.AP_Limit.ToString());
-        Player.AP.ToString();
     }
 
     public void UpdateFightInfo()
