@@ -15,6 +15,7 @@ public class GameServer
 	public readonly int Port;
 	HttpListener listener = new HttpListener();
 	Thread thread;
+	readonly object answering = new object(); // Stop waits for the answer being written
 
 	public string Url { get { return "http://127.0.0.1:" + Port; } }
 
@@ -46,8 +47,11 @@ public class GameServer
 
 	public void Stop()
 	{
-		listener.Stop();
-		listener.Close();
+		lock (answering)
+		{
+			listener.Stop();
+			listener.Close();
+		}
 		thread.Join();
 	}
 
@@ -58,8 +62,11 @@ public class GameServer
 			HttpListenerContext ctx;
 			try { ctx = listener.GetContext(); }
 			catch (Exception) { return; }
-			try { Answer(ctx); }
-			catch (Exception) { } // a request the listener already refused (e.g. no body length)
+			lock (answering)
+			{
+				try { Answer(ctx); }
+				catch (Exception) { } // a request the listener already refused (e.g. no body length), or one cut by Stop
+			}
 		}
 	}
 
