@@ -90,7 +90,7 @@ public class FactionBattleTroopDetailPage : MonoBehaviour
 
         if (FactionBattleUI.CurrentPhase != FactionBattlePhase.Join)
         {
-            fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(GameSystem.ConstructSoldierList(troopDatas, (int)SoldierState.AttackCity), (int)SoldierState.AttackCity).ToString();
+            fightingForceLabel.text = GameSystem.CalculateArmyFightingForce(originalOrderSoldierList, (int)SoldierState.AttackCity).ToString();
         }
 
         for (int i = 0; i < originalOrderSoldierList.Count; ++i )
